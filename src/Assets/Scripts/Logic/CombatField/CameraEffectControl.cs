@@ -1,0 +1,74 @@
+using UnityEngine;
+using System.Collections;
+
+public class CameraEffectControl : MonoBehaviour {
+
+    public Camera curCamera;
+
+    public GameObject bossFinishGO;
+
+    float delay;
+    float lastScaletime;
+
+    IEnumerator shakeCamera;
+
+	// Update is called once per frame
+	void Update () {
+        if (delay > 0)
+            delay -= TimeManager.deltaTime;
+        else
+        {
+            float cameraDiff = curCamera.orthographicSize;
+            if (cameraDiff < 4.8f)
+            {
+                cameraDiff = Mathf.Min(cameraDiff + TimeManager.deltaTime, 4.8f);
+                curCamera.orthographicSize = cameraDiff;
+            }
+        }
+    }
+
+    public void HitRoleScale()
+    {
+        if (Time.time > lastScaletime + 0.1f)
+        {
+            float cameraDiff = curCamera.orthographicSize;
+            cameraDiff = Mathf.Max(cameraDiff - 0.075f,3.8f);
+            curCamera.orthographicSize = cameraDiff;
+            delay = 2f;
+
+            lastScaletime = Time.time;
+        }
+    }
+
+    public void ShowBossFinish()
+    {
+        bossFinishGO.gameObject.SetActive(true);
+    }
+
+    public void StartCameraShake(float x, float y, float duration)
+    {
+        if (shakeCamera != null)
+        {
+            StopCoroutine(shakeCamera);
+        }
+        shakeCamera = CameraShakeDelay(x, y, duration);
+        StartCoroutine(shakeCamera);
+    }
+
+    IEnumerator CameraShakeDelay(float x, float y, float duration)
+    {
+        Vector3 cameraLocalPos = CameraManager.instance.combatCamera.transform.localPosition;
+        while (duration > 0)
+        {
+            duration -= TimeManager.deltaTime;
+            if (TimeManager.deltaTime > 0)
+            {
+                CameraManager.instance.combatCamera.transform.localPosition = cameraLocalPos + new Vector3(Random.Range(-x, x), Random.Range(-y, y), 0);
+            }
+            yield return null;
+        }
+        CameraManager.instance.combatCamera.transform.localPosition = cameraLocalPos;
+
+        shakeCamera = null;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RoleSoundManager : MonoBehaviour
+{
+    public string roleHitSFX;
+    public string roleDieSFX;
+}
