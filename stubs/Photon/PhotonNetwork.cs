@@ -1,0 +1,77 @@
+// Stand-in for Photon PUN's PhotonNetwork and PhotonPlayer (a game server, not rebuilt): one offline room whose master client is the local player (ID 1); written for this project.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public enum ClientState { PeerCreated, ConnectedToMaster, Joined, Disconnected }
+
+public class PhotonPlayer
+{
+	public readonly int ID;
+	public readonly bool IsLocal;
+	public string NickName = "";
+	public string UserId;
+
+	public PhotonPlayer(bool isLocal, int actorID, string nickName)
+	{
+		IsLocal = isLocal;
+		ID = actorID;
+		NickName = nickName ?? "";
+		UserId = Guid.NewGuid().ToString();
+	}
+
+	public bool isLocal { get { return IsLocal; } }
+	public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
+
+	public static PhotonPlayer Find(int ID)
+	{
+		foreach (PhotonPlayer p in PhotonNetwork.playerList)
+			if (p.ID == ID) return p;
+		return null;
+	}
+
+	public override string ToString() { return "#" + ID + " '" + NickName + "'"; }
+}
+
+public static class PhotonNetwork
+{
+	static readonly List<PhotonPlayer> players = new List<PhotonPlayer> { new PhotonPlayer(true, 1, "") };
+
+	public static bool offlineMode = true;
+
+	public static PhotonPlayer player { get { return players[0]; } }
+	public static PhotonPlayer masterClient { get { return players[0]; } }
+	public static bool isMasterClient { get { return true; } }
+	public static PhotonPlayer[] playerList { get { return players.ToArray(); } }
+	public static PhotonPlayer[] otherPlayers { get { return players.GetRange(1, players.Count - 1).ToArray(); } }
+	public static ClientState connectionStateDetailed { get { return ClientState.Joined; } }
+
+	// Test hook of the stand-in: another player joins the room (no peer runs behind it).
+	public static PhotonPlayer JoinTestPlayer(string nickName)
+	{
+		int id = 0;
+		foreach (PhotonPlayer p in players) id = Math.Max(id, p.ID);
+		PhotonPlayer joined = new PhotonPlayer(false, id + 1, nickName);
+		players.Add(joined);
+		return joined;
+	}
+
+	public static void RemoveTestPlayers() { players.RemoveRange(1, players.Count - 1); }
+
+	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group)
+	{
+		GameObject prefab = Resources.Load(prefabName) as GameObject;
+		if (prefab == null)
+		{
+			Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder (and not in a subfolder)");
+			return null;
+		}
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+		PhotonView view = go.GetComponent<PhotonView>();
+		if (view == null) view = go.AddComponent<PhotonView>();
+		_ = view.viewID; // a fresh ID for the copy
+		return go;
+	}
+
+	public static void Destroy(GameObject targetGo) { UnityEngine.Object.Destroy(targetGo); }
+}

@@ -1,0 +1,108 @@
+// Stand-in for spine-unity's SkeletonRenderer, SkeletonAnimation and data assets (a renderer, not rebuilt): builds the skeleton and animation state and moves the state on each frame; draws nothing; written for this project.
+using System;
+using UnityEngine;
+
+namespace Spine.Unity
+{
+	public class AtlasAsset : ScriptableObject
+	{
+		// No atlas texture is ever loaded by the stand-in, so there is nothing to release.
+		public void Clear() { }
+	}
+
+	public class SkeletonDataAsset : ScriptableObject
+	{
+		public AtlasAsset[] atlasAssets = new AtlasAsset[0];
+		SkeletonData skeletonData;
+
+		public void Clear() { skeletonData = null; }
+
+		// Spine reads the skeleton file here; the stand-in has none and starts from empty data (with its default skin).
+		public SkeletonData GetSkeletonData(bool quiet)
+		{
+			if (skeletonData == null) skeletonData = new SkeletonData();
+			return skeletonData;
+		}
+	}
+
+	public class SkeletonRenderer : MonoBehaviour
+	{
+		public SkeletonDataAsset skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+		public string initialSkinName;
+		[NonSerialized] public Skeleton skeleton;
+
+		public bool valid { get { return skeleton != null; } }
+
+		public Skeleton Skeleton { get { Initialize(false); return skeleton; } }
+
+		public virtual void Awake() { Initialize(false); }
+
+		public void Initialize() { Initialize(false); }
+
+		public virtual void Initialize(bool overwrite)
+		{
+			if (valid && !overwrite) return;
+			skeleton = null;
+			if (skeletonDataAsset == null)
+			{
+				Debug.LogError("Missing SkeletonData asset.");
+				return;
+			}
+			SkeletonData data = skeletonDataAsset.GetSkeletonData(false);
+			skeleton = new Skeleton(data);
+			if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default")
+			{
+				// The asset's skins are not read from a file: a skin it does not list yet is added, empty.
+				Skin skin = data.FindSkin(initialSkinName);
+				if (skin == null) data.Skins.Add(skin = new Skin(initialSkinName));
+				skeleton.SetSkin(skin);
+			}
+		}
+	}
+
+	public class SkeletonAnimation : SkeletonRenderer
+	{
+		[NonSerialized] public AnimationState state;
+		public bool loop;
+		public float timeScale = 1;
+		[SerializeField] string _animationName;
+
+		public AnimationState AnimationState { get { Initialize(false); return state; } }
+
+		public string AnimationName
+		{
+			get
+			{
+				if (!valid) return _animationName;
+				TrackEntry entry = state.GetCurrent(0);
+				return entry == null ? null : entry.Animation.Name;
+			}
+			set
+			{
+				if (_animationName == value) return;
+				_animationName = value;
+				if (!valid) return;
+				if (string.IsNullOrEmpty(value)) state.ClearTrack(0);
+				else state.SetAnimation(0, value, loop);
+			}
+		}
+
+		public override void Initialize(bool overwrite)
+		{
+			if (valid && state != null && !overwrite) return;
+			base.Initialize(overwrite || state == null);
+			state = null;
+			if (!valid) return;
+			state = new AnimationState(skeletonDataAsset.GetSkeletonData(false));
+			if (!string.IsNullOrEmpty(_animationName)) state.SetAnimation(0, _animationName, loop);
+		}
+
+		public virtual void Update()
+		{
+			if (!valid || state == null) return;
+			float delta = Time.deltaTime * timeScale;
+			state.Update(delta);
+			state.Apply(skeleton);
+		}
+	}
+}
