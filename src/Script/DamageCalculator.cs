@@ -21,7 +21,7 @@ public class DMGResult {
 		E_Electirc=4,
 		E_Ice=5,
 		E_Dark=6,
-
+		E_Normal=7,
 	}
 
 	public bool isInUse;

@@ -55,7 +55,7 @@ public class UIUtils : MonoBehaviour {
 	/// <param name="img">Image name="ItemIcon"</param>
 	/// <param name="lootData">有配派iconName 的 静态表ITEM </param>
 	/// <param name="sizepixel">实际像素大小，大于图片大小会导致放大</param>
-	public static void SetImageLootIcon(Image img, StaticData_LootItem lootData, float sizepixel, float scale) {
+	public static void SetImageLootIcon(Image img, StaticData_LootItem lootData, float sizepixel, float scale = 1f) {
 		img.sprite = GetItemIconSprite(lootData.iconName);
 		img.SetNativeSize();
 		img.transform.localScale = (Vector3.one) * sizepixel / (Mathf.Max(img.sprite.rect.width, img.sprite.rect.height));

@@ -25,6 +25,7 @@ namespace Spine.Unity
 		}
 	}
 
+	[RequireComponent(typeof(MeshRenderer), typeof(MeshFilter))]
 	public class SkeletonRenderer : MonoBehaviour
 	{
 		public SkeletonDataAsset skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();

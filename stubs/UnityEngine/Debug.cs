@@ -18,7 +18,7 @@ namespace UnityEngine
 			try
 			{
 				string prefix = type == LogType.Log ? "" : "[" + type + "] ";
-				try { Console.Out.WriteLine(prefix + text); } catch (Exception) { }
+				try { Console.Out.WriteLine(prefix + text + (type == LogType.Exception ? "\n" + stackTrace : "")); } catch (Exception) { }
 				Application.Raise(text, stackTrace ?? Environment.StackTrace, type);
 			}
 			finally { s_Depth--; }

@@ -10,6 +10,9 @@ namespace UnityEngine
 	public static class Engine
 	{
 		public static float FrameTime = 1f / 30f;
+		// Game types that a scene or prefab references only inside its own hierarchy, because the game makes them at run time
+		// (set by the host): a null field of such a type gets no new placeholder child, only an instance the hierarchy already holds.
+		public static readonly HashSet<Type> RuntimeMadeTypes = new HashSet<Type>();
 		public static bool QuitRequested { get; set; }
 		public static bool InStep { get; private set; }
 
@@ -122,17 +125,29 @@ namespace UnityEngine
 		}
 
 		// Builds an object as a loaded scene would hold it: inactive, components added, serialized references filled, then activated.
-		public static GameObject BuildSceneObject(string name, params Type[] components)
+		public static GameObject BuildSceneObject(string name, params Type[] components) => Build(name, null, components);
+		public static T BuildSceneObject<T>(string name) where T : Component => BuildSceneObject<T>(name, null);
+		// setup sets what the scene holds beyond the placeholders (list contents, extra components), before Awake runs.
+		public static T BuildSceneObject<T>(string name, Action<T> setup) where T : Component =>
+			Build(name, setup == null ? null : go => setup(go.GetComponent<T>()), new[] { typeof(T) }).GetComponent<T>();
+		// Placeholders for the null references of a component the host added to a scene object in a setup.
+		public static T AddSceneComponent<T>(GameObject go) where T : Component
+		{
+			T component = (T)AddComponent(go, typeof(T));
+			Placeholders.Fill(go);
+			return component;
+		}
+		static GameObject Build(string name, Action<GameObject> setup, Type[] components)
 		{
 			var go = new GameObject(name);
 			go.m_ActiveSelf = false;
 			foreach (var t in components) if (LooksLikeUI(t)) { EnsureRectTransform(go); break; }
 			foreach (var t in components) AddComponent(go, t);
 			Placeholders.Fill(go);
+			setup?.Invoke(go);
 			go.SetActive(true);
 			return go;
 		}
-		public static T BuildSceneObject<T>(string name) where T : Component => BuildSceneObject(name, typeof(T)).GetComponent<T>();
 
 		static void WaitForDownloads()
 		{

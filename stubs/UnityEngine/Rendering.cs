@@ -165,6 +165,7 @@ namespace UnityEngine
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 	public enum TextAlignment { Left, Center, Right }
 
+	[RequireComponent(typeof(MeshRenderer))]
 	public sealed class TextMesh : Component
 	{
 		[SerializeField] string m_Text = "";

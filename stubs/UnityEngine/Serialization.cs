@@ -147,18 +147,34 @@ namespace UnityEngine
 			all.AddRange(go.m_Components);
 			foreach (var ch in go.transform.m_Children) Collect(ch.m_GameObject, all);
 		}
-		static void FillComponent(Component c, Dictionary<Type, Component> perType, int depth)
+		static void FillComponent(Component c, Dictionary<Type, Component> perType, int depth) => FillFields(c, c, perType, depth, new HashSet<Component>());
+		// Like Unity's deserialization, a serialized array, list or [Serializable] class is never null; Object fields get placeholders.
+		static void FillFields(object target, Component holder, Dictionary<Type, Component> perType, int depth, HashSet<Component> taken)
 		{
 			if (depth > 24) return;
-			foreach (var f in Cloner.SerializedFields(c.GetType()))
+			foreach (var f in Cloner.SerializedFields(target.GetType()))
 			{
 				var ft = f.FieldType;
-				if (!typeof(Object).IsAssignableFrom(ft) || (object)f.GetValue(c) != null) continue;
-				var v = Make(ft, f.Name, c, perType, depth);
-				if ((object)v != null) f.SetValue(c, v);
+				if (f.GetValue(target) != null && (!typeof(Object).IsAssignableFrom(ft) || (Object)f.GetValue(target) != null)) continue;
+				if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (Cloner.IsListType(ft)) f.SetValue(target, Activator.CreateInstance(ft));
+				else if (typeof(Object).IsAssignableFrom(ft))
+				{
+					var v = Make(ft, f.Name, holder, perType, depth, taken);
+					if ((object)v != null) f.SetValue(target, v);
+					if (v is Component used) taken.Add(used);
+				}
+				else if (!ft.IsValueType && ft != typeof(string) && ft.GetConstructor(Type.EmptyTypes) != null)
+				{
+					var v = Activator.CreateInstance(ft);
+					FillFields(v, holder, perType, depth + 1, taken);
+					f.SetValue(target, v);
+				}
 			}
 		}
-		static Object Make(Type ft, string fieldName, Component holder, Dictionary<Type, Component> perType, int depth)
+		// A game type's field points at an owner (the holder's object or an ancestor) or a component the hierarchy was built with,
+		// unless another field of the same holder already does; else at a new child of its own.
+		static Object Make(Type ft, string fieldName, Component holder, Dictionary<Type, Component> perType, int depth, HashSet<Component> taken)
 		{
 			if (ft == typeof(GameObject)) return NewChild(holder.gameObject, fieldName, null).gameObject;
 			if (ft == typeof(Transform)) return NewChild(holder.gameObject, fieldName, null);
@@ -169,13 +185,18 @@ namespace UnityEngine
 				bool game = !Engine.IsEngineType(ft);
 				if (game)
 				{
-					if (perType.TryGetValue(ft, out var existing) && existing) return existing;
-					foreach (var c in perType.Values) if (c && ft.IsInstanceOfType(c)) return c;
+					for (var t = holder.transform; t != null; t = t.parent)
+					{
+						var owner = t.gameObject.GetComponent(ft);
+						if (owner && !taken.Contains(owner)) return owner;
+					}
+					if (perType.TryGetValue(ft, out var existing) && existing && !taken.Contains(existing)) return existing;
+					foreach (var c in perType.Values) if (c && ft.IsInstanceOfType(c) && !taken.Contains(c)) return c;
+					foreach (var t in Engine.RuntimeMadeTypes) if (t.IsAssignableFrom(ft)) return null;
 				}
 				var child = NewChild(holder.gameObject, fieldName, ft);
 				var comp = Engine.AddComponent(child.gameObject, ft);
 				if (comp == null) return null;
-				if (game) perType[ft] = comp;
 				foreach (var cc in child.gameObject.m_Components.ToArray()) FillComponent(cc, perType, depth + 1);
 				return comp;
 			}

@@ -281,10 +281,10 @@ public class RuntimeData_Equipments
                     if (equipId == rEData.equipLevelList[j].x)
                     {
                         equipLevel = rEData.equipLevelList[j].y;
-                        if (equipLevel > Config.EQUIPMENT_UPGRADELEVEL_CAP)
+                        if (equipLevel >= Config.EQUIPMENT_UPGRADELEVEL_CAP)
                         {
                             // 超过上限则修正为上限
-                            equipLevel = Config.EQUIPMENT_UPGRADELEVEL_CAP;
+                            equipLevel = Config.EQUIPMENT_UPGRADELEVEL_CAP - 1;
                         }
                         break;
                     }

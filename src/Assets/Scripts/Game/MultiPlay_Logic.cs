@@ -69,7 +69,7 @@ public class MultiPlay_Logic : Photon.MonoBehaviour {
 
     public void OnPlayerMoveOutFinished(CombatField_ZoneItem_Leave leaveZone){
 
-        if(leaveZone.leaveType == CombatField_ZoneItem_Leave.ENUM_LeaveType.E_NextZone){
+        if(leaveZone.leaveType == CombatField_ZoneItem_Leave.ENUM_LeaveType.E_NextLevel){
             CombatFieldInfo.instance.curZone.ZoneDispose();
             //dispose all zones
             for(int i=0;i<CombatFieldInfo.instance.curZone.zoneData.leaveZoneList.Count;i++){

@@ -320,6 +320,7 @@ public class SetSkin : MonoBehaviour
 
     public static void InitSkinData()
     {
+        slotDic.Clear();
         earForHairList = new List<string> { "EAR" };
         earForArmorList = new List<string> { "HAIR_EAR" };
         mouthList = new List<string> { "MOUTH 1" };

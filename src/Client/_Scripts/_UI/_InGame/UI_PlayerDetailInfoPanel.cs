@@ -420,7 +420,7 @@ public class UI_PlayerDetailInfoPanel : MonoBehaviour
                 }
                 else
                 {
-                    if ((int)passiveData.passiveType == (int)ENUM_PassiveType.E_ExtraAttrImprove)
+                    if ((int)passiveData.passiveType == (int)ENUM_RolePassiveType.E_ExtraAttrImprove)
                     {
                         int passiveLevel = RuntimeDataManager.passiveData.GetPassiveLevel(passiveData.passiveId);
                         string[] attrStrArr = DataUtils.SplitStringToStringList(passiveData.paramList[passiveLevel]);
@@ -699,7 +699,7 @@ public class UI_PlayerDetailInfoPanel : MonoBehaviour
         for (int i = 0; i < player.passiveManager.tempPassiveList.Count; i++)
         {
             StaticData_RolePassiveItem passiveData = player.passiveManager.tempPassiveList[i].passiveData;
-            if (passiveData.passiveType == ENUM_PassiveType.E_ExtraAttrImprove)
+            if (passiveData.passiveType == ENUM_RolePassiveType.E_ExtraAttrImprove)
             {
                 int passiveLevel = RuntimeDataManager.passiveData.GetPassiveLevel(passiveData.passiveId);
                 string[] attrStrArr = DataUtils.SplitStringToStringList(passiveData.paramList[passiveLevel]);

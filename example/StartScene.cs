@@ -1,0 +1,125 @@
+using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The host's part: what the start scene holds, and the hot-update server the game downloads its data from.
+public static class StartScene
+{
+	public const string DataVersion = "01_000_00001";
+	public const string LevelVersion = "00_000_00000";
+
+	// Fills a server folder from the data tables: androidVer.txt (app, data and level versions) and the
+	// data zip for the storage address, ver.txt for the PlayFab content address. Returns the folder's URL.
+	public static string PrepareServer(string serverFolder)
+	{
+		string apkVersion = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "apkVersion.txt")).Trim();
+		string[] ver = DataVersion.Split('_');
+		Directory.CreateDirectory(Path.Combine(serverFolder, ver[0] + "_" + ver[1]));
+		File.WriteAllText(Path.Combine(serverFolder, "androidVer.txt"), apkVersion + "\n" + DataVersion + "\n" + LevelVersion);
+		File.WriteAllText(Path.Combine(serverFolder, "ver.txt"), DataVersion + "\n" + LevelVersion);
+
+		string tables = Path.Combine(System.AppContext.BaseDirectory, "data", "StaticDataTXT");
+		using (ZipOutputStream zip = new ZipOutputStream(File.Create(Path.Combine(serverFolder, ver[0] + "_" + ver[1], "excelData_" + ver[2] + ".zip"))))
+		{
+			foreach (string file in Directory.GetFiles(tables))
+			{
+				zip.PutNextEntry(new ZipEntry("StaticDataTXT/" + Path.GetFileName(file)));
+				byte[] bytes = File.ReadAllBytes(file);
+				zip.Write(bytes, 0, bytes.Length);
+			}
+		}
+		return new System.Uri(Path.GetFullPath(serverFolder) + "/").AbsoluteUri;
+	}
+
+	// Builds the start scene's objects, with the hot-update panel pointed at the server.
+	public static void Build(string addressPrefix)
+	{
+		// roles, active objects and zones are made by the game at run time: no scene field is wired to a new one.
+		Engine.RuntimeMadeTypes.Add(typeof(CombatRole));
+		Engine.RuntimeMadeTypes.Add(typeof(ActiveObject_Base));
+		Engine.RuntimeMadeTypes.Add(typeof(CombatField_Zones));
+
+		HoldNpcSkins();
+
+		Engine.BuildSceneObject<Camera>("Main Camera").tag = "MainCamera";
+		Engine.BuildSceneObject<LogCather>("LogCather");
+		Engine.BuildSceneObject<GameStarter>("GameStarter");
+		UIManager ui = Engine.BuildSceneObject<UIManager>("UIManager", HoldPanelContents);
+		HotUpdate_AliYun hotUpdate = ui.hotUpdatePanel.gameObject.AddComponent<HotUpdate_AliYun>();
+		hotUpdate.addressPrefix = addressPrefix;
+		Engine.BuildSceneObject<HotUpdate>("HotUpdate");
+		Engine.BuildSceneObject<MultiPlay_Logic>("MultiPlay_Logic");
+		Engine.BuildSceneObject<BGMManager>("BGMManager");
+		Engine.BuildSceneObject<ADInit>("ADInit");
+		Engine.BuildSceneObject<VungleInit>("VungleInit");
+		UIUtils uiUtils = Engine.BuildSceneObject<UIUtils>("UIUtils");
+		uiUtils.lootBGIconList = new Sprite[5];
+		for (int i = 0; i < uiUtils.lootBGIconList.Length; i++)
+		{
+			uiUtils.lootBGIconList[i] = Resources.Load<Sprite>("UI/LootBG_" + i);
+		}
+	}
+
+	// Values the NPC prefabs hold that the plain prefab files cannot: the weapon and armour each NPC wears.
+	static void HoldNpcSkins()
+	{
+		foreach (string npc in new[] { "Donate", "EquipUpgrade", "Language", "MonsterLib", "MultiPlay", "RentPet", "Talent" })
+		{
+			ActiveObject_PlayerSkin skin = Resources.Load<GameObject>("AcitveObject/ActiveObject_" + npc).GetComponentInChildren<ActiveObject_PlayerSkin>(true);
+			skin.wpnId = 1018001;
+			skin.armorId = 1018003;
+		}
+	}
+
+	// What the UI scene holds beyond single references: the slots and stars of the input panel.
+	static void HoldPanelContents(UIManager ui)
+	{
+		UI_Controller_Input input = ui.combatfieldPanel.inputPanel;
+		input.item01IconList = Slots(input.transform, "Item01_", 4);
+		input.item02IconList = Slots(input.transform, "Item02_", 4);
+		input.starList.AddRange(Slots(input.starGO.transform, "Star", 3, 1));
+		Engine.AddSceneComponent<UI_Controller_Input_Key>(input.hpBottleGameobject);
+		Engine.AddSceneComponent<UI_Controller_Input_Key>(input.pickBTN).keyValue = CombatField_Zones.PICK_ORDER;
+		foreach (string hint in new[] { "move", "attack" })
+		{
+			Child(Child(input.tutorial_move_attack.transform, hint), "text").gameObject.AddComponent<Text>();
+		}
+		input.tutorial_move_attack.SetActive(false);
+		ui.combatfieldPanel.resourceGatherPrefabPath = "UI/ResourceGather";
+		Child(ui.combatfieldPanel.transform, "playerGroupRoot");
+		Child(ui.combatfieldPanel.transform, "bossGroupRoot");
+
+		// the log view: a content area holding the template line, an image with its text.
+		Transform content = Child(ui.logShowPanel.transform, "Content");
+		ui.logTextPrefab.transform.SetParent(content, false);
+		ui.logTextPrefab.AddComponent<Image>();
+		Child(ui.logTextPrefab.transform, "Text").gameObject.AddComponent<Text>();
+	}
+
+	static Transform Child(Transform parent, string name)
+	{
+		Transform child = new GameObject(name, typeof(RectTransform)).transform;
+		child.SetParent(parent, false);
+		return child;
+	}
+
+	// count images, each nested depth objects below its slot.
+	static Image[] Slots(Transform parent, string name, int count, int depth = 2)
+	{
+		Image[] images = new Image[count];
+		for (int i = 0; i < count; i++)
+		{
+			Transform holder = parent;
+			for (int d = 0; d < depth; d++)
+			{
+				Transform slot = new GameObject(d == 0 ? name + i : "Frame").transform;
+				slot.SetParent(holder, false);
+				holder = slot;
+			}
+			images[i] = new GameObject("Image", typeof(Image)).GetComponent<Image>();
+			images[i].transform.SetParent(holder, false);
+		}
+		return images;
+	}
+}
