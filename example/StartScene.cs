@@ -40,7 +40,7 @@ public static class StartScene
 		Engine.RuntimeMadeTypes.Add(typeof(ActiveObject_Base));
 		Engine.RuntimeMadeTypes.Add(typeof(CombatField_Zones));
 
-		HoldNpcSkins();
+		HoldPrefabValues();
 
 		Engine.BuildSceneObject<Camera>("Main Camera").tag = "MainCamera";
 		Engine.BuildSceneObject<LogCather>("LogCather");
@@ -61,9 +61,13 @@ public static class StartScene
 		}
 	}
 
-	// Values the NPC prefabs hold that the plain prefab files cannot: the weapon and armour each NPC wears.
-	static void HoldNpcSkins()
+	// Values the prefabs hold that the plain prefab files cannot: the combat camera's view size and follow speed,
+	// the weapon and armour each NPC wears.
+	static void HoldPrefabValues()
 	{
+		CameraManager camera = Resources.Load<GameObject>("PlayerKit").GetComponentInChildren<CameraManager>(true);
+		camera.fov = 5f;
+		camera.speed = 5f;
 		foreach (string npc in new[] { "Donate", "EquipUpgrade", "Language", "MonsterLib", "MultiPlay", "RentPet", "Talent" })
 		{
 			ActiveObject_PlayerSkin skin = Resources.Load<GameObject>("AcitveObject/ActiveObject_" + npc).GetComponentInChildren<ActiveObject_PlayerSkin>(true);
@@ -89,6 +93,14 @@ public static class StartScene
 		ui.combatfieldPanel.resourceGatherPrefabPath = "UI/ResourceGather";
 		Child(ui.combatfieldPanel.transform, "playerGroupRoot");
 		Child(ui.combatfieldPanel.transform, "bossGroupRoot");
+
+		// the passive upgrade panel: the stars of a passive, each in its frame; the confirm window starts closed.
+		UI_PassiveUpgradePanel passives = ui.passiveUpgradePanel;
+		foreach (UI_PassiveUpgrade_Item item in new[] { passives.passiveItemPrefab, passives.upgradeConfirmItem })
+		{
+			item.passiveStarList.AddRange(Slots(item.startGO.transform, "Star", 5, 1));
+		}
+		passives.passiveUpgradeConfirmPanel.SetActive(false);
 
 		// the log view: a content area holding the template line, an image with its text.
 		Transform content = Child(ui.logShowPanel.transform, "Content");

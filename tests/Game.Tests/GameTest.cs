@@ -14,6 +14,11 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Engine.Reset();
+		// static state as a new process starts with it
+		Config.USERLANGUAGE = EnumDefine.ENUM_Lanaguage.E_EN;
+		PlayerInput.EnableInput();
+		Store.AppStore.SetPaidForTest(false);
+		UnityEngine.Advertisements.Advertisement.SetReadyForTest(false);
 		string root = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		persistentPath = Path.Combine(root, "persistent");
 		serverPath = Path.Combine(root, "server");

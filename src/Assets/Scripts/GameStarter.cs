@@ -654,6 +654,7 @@ public class GameStarter : MonoBehaviour{
                             mainZone.zoneData.leaveZoneList[roll].treasureExitHint.GetComponent<CombatField_LeaveHintItem>()
                                 .ShowDirectionIcon(mainZone.zoneData.leaveZoneList[roll].leaveDir);
                         }
+                        UIManager.instance.loadingPanel.UpdateProcess(1f, StaticDataManager.languageLib.GetLanaguage("uiText_Loading_loadingMainScene"), true);
                     }
                 }
             }

@@ -20,8 +20,8 @@ public class PlayerInput : MonoBehaviour {
 	}
 
 	void OnClickActionBTN(string actionOrder, bool isKeyDown){
-		if(isInputEnabled && isKeyDown){
-			CombatFieldInfo.instance.mainPlayer.OnGetActionOrder(actionOrder);
+		if(isInputEnabled){
+			CombatFieldInfo.instance.mainPlayer.roleStateMachine.ExecuteActionState(actionOrder, isKeyDown);
 		}
 	}
 

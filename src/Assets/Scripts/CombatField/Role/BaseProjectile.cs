@@ -13,6 +13,7 @@ public class BaseProjectile : MonoBehaviour
     public float critBonus;
     public StaticData_ProjectileItem projData;
 
+    CombatRole shooter;
     float skillAdjust;
     bool isCrit;
     bool isFlying;
@@ -29,6 +30,7 @@ public class BaseProjectile : MonoBehaviour
     void Launch(StaticData_ProjectileItem data, CombatRole owner, float adjust, bool crit, Vector2 targetPos)
     {
         projData = data;
+        shooter = owner;
         teamType = owner.teamType;
         baseATK = owner.atk;
         critBonus = owner.roleAttr.critBonus.current;
@@ -86,6 +88,7 @@ public class BaseProjectile : MonoBehaviour
             role.buffManager.AddBuff(Fun.GetInt(projData.param1));
         }
         DamageCalculator.RecycleDamageResult(result);
+        shooter.OnHitRole(role);
         if (projData.isHitEnd)
         {
             Dispose();

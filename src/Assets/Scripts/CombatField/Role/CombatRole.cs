@@ -14,7 +14,7 @@ public class CombatRole : Photon.MonoBehaviour
     public string roleName;
     public ENUM_TeamType teamType;
     public bool isBoss;
-    public bool isDie;
+    public bool isDie { get { return roleAttr != null && roleAttr.curHP <= 0; } }
     public bool isEnterAlarmState;
     public Vector2 curMoveDir;
 
@@ -50,7 +50,6 @@ public class CombatRole : Photon.MonoBehaviour
         roleData = StaticDataManager.roleLib.GetRoleItemById(rId);
         roleName = roleData.roleName;
         isBoss = roleData.isBoss;
-        isDie = false;
         curMoveDir = Vector2.zero;
 
         modelManager.SetRoleOwner(this, roleData.modelSize, roleData.effectSize);
@@ -165,6 +164,16 @@ public class CombatRole : Photon.MonoBehaviour
             DMGResult result = DamageCalculator.CalculateDMG(this, target, skillAdjust, isCrit);
             target.TakeDamage(-result.damageValue, result.hitType, result.damageType, hitDir, false, false);
             DamageCalculator.RecycleDamageResult(result);
+            OnHitRole(target);
+        }
+    }
+
+    //a player this role's hit (or projectile) has killed counts it.
+    public void OnHitRole(CombatRole target)
+    {
+        if (target.isDie && target is CombatRole_Player)
+        {
+            RuntimeDataManager.combatFieldData.OnPlayerBeKilledByRole(roleId);
         }
     }
 
@@ -191,13 +200,13 @@ public class CombatRole : Photon.MonoBehaviour
                 return;
             }
         }
-        roleAttr.AdjustHP(value, isIgnoreShield);
-        UIManager.instance.combatfieldPanel.SpawnDamageTxtAtPos("" + Mathf.Abs((int)value), hitType == DMGResult.Enum_DMG_HitType.E_Crit,
-            dmgType, modelManager.topPoint.position);
         if (!isBoss && teamType != ENUM_TeamType.E_Ally)
         {
             UIManager.instance.combatfieldPanel.SubmitFloatingHPBar(this);
         }
+        roleAttr.AdjustHP(value, isIgnoreShield);
+        UIManager.instance.combatfieldPanel.SpawnDamageTxtAtPos("" + Mathf.Abs((int)value), hitType == DMGResult.Enum_DMG_HitType.E_Crit,
+            dmgType, modelManager.topPoint.position);
         if (roleAttr.curHP <= 0)
         {
             OnDie(hitDir);
@@ -223,7 +232,6 @@ public class CombatRole : Photon.MonoBehaviour
 
     protected virtual void OnDie(Vector2 hitDir)
     {
-        isDie = true;
         curMoveDir = Vector2.zero;
         buffManager.RemoveAllBuff();
         PlaySound(soundManager.roleDieSFX);

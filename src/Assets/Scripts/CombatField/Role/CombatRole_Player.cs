@@ -239,6 +239,7 @@ public class CombatRole_Player : CombatRole
         curMoveDir = Vector2.zero;
         roleStateMachine.ChangeState(roleStateMachine.idleState);
         CameraManager.instance.target = this;
+        UIManager.instance.ShowUI_CombatField();
     }
 
     //all players stand in a leave zone: the player goes through the one he stands in.

@@ -28,7 +28,8 @@ public class RoleAttribute
     public int curMP;
     public int maxMP;
     public int curRage;
-    public int maxRage;
+    //a skill's rage cost is a share of 100 (the input key turns its cost mark by cost / 100 of a round).
+    public int maxRage = 100;
     public float curShield;
     //true while the role dodges (evade state): hits on it miss.
     public bool isMiss;

@@ -39,6 +39,10 @@ public class CombatFieldUtils {
 			}
 		}
 		SpawnLootsAtPos (loots, role.positionV2);
+		// a boss, or the zone's last enemy, leaves a chest
+		if (role.teamType == ENUM_TeamType.E_Enemy && (role.isBoss || !CombatFieldInfo.instance.curZone.roleList.Exists (r => r.teamType == ENUM_TeamType.E_Enemy))) {
+			MultiPlay_Logic.instance.SpawnChest (role.isBoss, role.positionV2);
+		}
 	}
 
 	public static void SpawnFollowPetForRole(int petId, CombatRole_Player player){
@@ -119,6 +123,7 @@ public class CombatFieldUtils {
 		if (itemData.itemType != ENUM_ItemType.E_Gold && itemData.itemType != ENUM_ItemType.E_Soul) {
 			UIManager.instance.combatfieldPanel.ShowLootHint (role, itemData);
 		}
+		RuntimeDataManager.combatFieldData.ReleaseLootItemSecret (itemData.itemId);
 	}
 
 	// the equipment taken off lies where the player stands, its skill's cooldown kept

@@ -337,7 +337,7 @@ public class CombatField_Zones : MonoBehaviour {
             }
             else
             {
-                input.ShowPickItemBTN(obj.modelManager.topPoint.position, itemData);
+                input.ShowPickItemBTN(obj.modelManager.topPoint.position, itemData, !RuntimeDataManager.combatFieldData.IsLootItemInSecret(itemData.itemId));
             }
         }
     }

@@ -174,7 +174,7 @@ public class UI_PassiveUpgradePanel : MonoBehaviour {
 		RuntimeDataManager.UpdateUserData(false, true, false, true, false, true);
 
 		for(int i = 0 ; i < passiveItemList.Count; i++){
-			if(passiveItemList[i].curData.passiveId == curPassiveData.passiveId){
+			if(passiveItemList[i].curData != null && passiveItemList[i].curData.passiveId == curPassiveData.passiveId){
 				passiveItemList[i].passiveStarList[curLevel].gameObject.SetActive(true);
 				StartCoroutine(Do_PlayStarAnimAtIdx(passiveItemList[i].passiveStarList[curLevel].transform, passiveItemList[i].transform));
 

@@ -89,7 +89,7 @@ public class RoleAIManager_FollowRole : RoleAIManager
             FindNearestTarget();
         }
 
-        if (targetRole == null && roleOwner != null && followOwner != null && canMove)
+        if (targetRole == null && roleOwner != null && followOwner != null)
         {
             Vector3 moveDirPet = roleOwner.transform.position - followOwner.transform.position;
             moveDirPet.z = 0;

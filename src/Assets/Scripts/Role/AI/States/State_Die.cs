@@ -5,6 +5,7 @@ public class State_Die : BaseState
 
 	public override void Enter()
 	{
+		roleOwner.roleStatus.canAttack.curStatus = false;
 		if (!roleOwner.roleData.isDieAnim)
 		{
 			roleOwner.OnDieFinished();
