@@ -87,8 +87,8 @@ public class CombatTests : GameTest
 		Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<SpawnLootHelper>().Length == 0, 100), "the monster's loot did not spill");
 		LootItem[] loots = CombatFieldInfo.instance.curZone.activeObjectList.OfType<LootItem>().Where(l => l.itemData.itemType <= ENUM_ItemType.E_Soul).ToArray();
 		Assert.NotEmpty(loots);
-		Assert.True(Engine.StepUntil(() => loots.All(l => l.isActive), 100), "the monster's loot did not land");
-		foreach (LootItem loot in loots)
+		Assert.True(Engine.StepUntil(() => loots.All(l => l == null || l.isActive), 100), "the monster's loot did not land"); // or landed on the player
+		foreach (LootItem loot in loots.Where(l => l != null))
 		{
 			player.transform.position = loot.transform.position; // walks over it
 			Engine.Step(2);
