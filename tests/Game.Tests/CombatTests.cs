@@ -58,6 +58,7 @@ public class CombatTests : GameTest
 		Engine.Step();
 		Assert.Equal("120/120", info.hpText.text);
 		Assert.Equal(0.25f, info.rageBar.fillAmount);
+		Assert.Equal(0f, info.mpBar.fillAmount); // the player has no MP
 		Assert.Equal("X1", info.hpCountText.text);
 
 		int damage = Mathf.FloorToInt(player.atk); // the skeleton has 40 HP and no defence

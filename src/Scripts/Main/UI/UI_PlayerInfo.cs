@@ -34,7 +34,7 @@ public class UI_PlayerInfo : MonoBehaviour {
         }
         hpBar.fillAmount = ownerPlayer.roleAttr.curHP / ownerPlayer.roleAttr.curMaxHP;
         hpText.text = (int)ownerPlayer.roleAttr.curHP + "/" + (int)ownerPlayer.roleAttr.curMaxHP;
-        mpBar.fillAmount = (float)ownerPlayer.roleAttr.curMP / ownerPlayer.roleAttr.maxMP;
+        mpBar.fillAmount = ownerPlayer.roleAttr.maxMP > 0 ? (float)ownerPlayer.roleAttr.curMP / ownerPlayer.roleAttr.maxMP : 0f;
         rageBar.fillAmount = (float)ownerPlayer.roleAttr.curRage / ownerPlayer.roleAttr.maxRage;
         hpCountText.text = "X" + ownerPlayer.roleAttr.curHPCount;
         goldText.text = "" + ownerPlayer.gold;
