@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum ClientState { PeerCreated, ConnectedToMaster, Joined, Disconnected }
+public enum ClientState { Joined }
 
 public class PhotonPlayer
 {
@@ -19,9 +19,6 @@ public class PhotonPlayer
 		NickName = nickName ?? "";
 		UserId = Guid.NewGuid().ToString();
 	}
-
-	public bool isLocal { get { return IsLocal; } }
-	public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
 
 	public static PhotonPlayer Find(int ID)
 	{
@@ -40,10 +37,8 @@ public static class PhotonNetwork
 	public static bool offlineMode = true;
 
 	public static PhotonPlayer player { get { return players[0]; } }
-	public static PhotonPlayer masterClient { get { return players[0]; } }
 	public static bool isMasterClient { get { return true; } }
 	public static PhotonPlayer[] playerList { get { return players.ToArray(); } }
-	public static PhotonPlayer[] otherPlayers { get { return players.GetRange(1, players.Count - 1).ToArray(); } }
 	public static ClientState connectionStateDetailed { get { return ClientState.Joined; } }
 
 	// Test hook of the stand-in: another player joins the room (no peer runs behind it).
@@ -55,8 +50,6 @@ public static class PhotonNetwork
 		players.Add(joined);
 		return joined;
 	}
-
-	public static void RemoveTestPlayers() { players.RemoveRange(1, players.Count - 1); }
 
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group)
 	{
@@ -72,6 +65,4 @@ public static class PhotonNetwork
 		_ = view.viewID; // a fresh ID for the copy
 		return go;
 	}
-
-	public static void Destroy(GameObject targetGo) { UnityEngine.Object.Destroy(targetGo); }
 }

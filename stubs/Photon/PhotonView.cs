@@ -25,7 +25,7 @@ namespace Photon
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, Others, MasterClient }
 
 public class PhotonView : Photon.MonoBehaviour
 {
@@ -47,9 +47,6 @@ public class PhotonView : Photon.MonoBehaviour
 		}
 	}
 
-	public bool isMine { get { return true; } }
-	public PhotonPlayer owner { get { return PhotonNetwork.player; } }
-
 	void Awake() { _ = viewID; }
 
 	void OnDestroy()
@@ -64,13 +61,8 @@ public class PhotonView : Photon.MonoBehaviour
 
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
-		if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return; // no remote peers
+		if (target == PhotonTargets.Others) return; // no remote peers
 		Execute(methodName, parameters);
-	}
-
-	public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
-	{
-		if (targetPlayer != null && targetPlayer.IsLocal) Execute(methodName, parameters);
 	}
 
 	void Execute(string methodName, object[] args)

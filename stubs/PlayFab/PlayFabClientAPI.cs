@@ -103,16 +103,6 @@ namespace PlayFab
 			Answer(new UpdateUserDataResult(), null, resultCallback, errorCallback);
 		}
 
-		public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, Action<PlayFabError> errorCallback)
-		{
-			if (loggedInId == null)
-			{
-				Answer<GetUserDataResult>(null, Error(PlayFabErrorCode.NotAuthenticated, 401, "Unauthorized", "Must be logged in to call this method"), resultCallback, errorCallback);
-				return;
-			}
-			Answer(new GetUserDataResult { Data = new Dictionary<string, UserDataRecord>(userData[loggedInId]) }, null, resultCallback, errorCallback);
-		}
-
 		public static void GetContentDownloadUrl(GetContentDownloadUrlRequest request, Action<GetContentDownloadUrlResult> resultCallback, Action<PlayFabError> errorCallback)
 		{
 			string root = PlayFabSettings.ContentUrl;
@@ -151,24 +141,16 @@ namespace PlayFab.ClientModels
 
 	public class UpdateUserDataResult { }
 
-	public class GetUserDataRequest { }
-
 	public class UserDataRecord
 	{
 		public string Value;
 		public DateTime LastUpdated;
 	}
 
-	public class GetUserDataResult
-	{
-		public Dictionary<string, UserDataRecord> Data;
-	}
-
 	public class GetContentDownloadUrlRequest
 	{
 		public string Key;
 		public bool? ThruCDN;
-		public string HttpMethod;
 	}
 
 	public class GetContentDownloadUrlResult

@@ -1,4 +1,4 @@
-// Stand-in helper for the service SDKs (PlayFab, Unity Ads, Vungle, the app store): their answers arrive on a later frame, like replies from a server; written for this project.
+// Stand-in helper for the service SDKs (PlayFab, Vungle, the app store): their answers arrive on a later frame, like replies from a server; written for this project.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -7,8 +7,8 @@ internal class ServiceRunner : MonoBehaviour
 {
 	static ServiceRunner runner;
 
-	// Runs the action after the frames while waitWhile holds (or one frame when none is given).
-	internal static void Later(Action action, Func<bool> waitWhile = null)
+	// Runs the action one frame later.
+	internal static void Later(Action action)
 	{
 		if (runner == null)
 		{
@@ -16,12 +16,12 @@ internal class ServiceRunner : MonoBehaviour
 			UnityEngine.Object.DontDestroyOnLoad(go);
 			runner = go.AddComponent<ServiceRunner>();
 		}
-		runner.StartCoroutine(Run(action, waitWhile));
+		runner.StartCoroutine(Run(action));
 	}
 
-	static IEnumerator Run(Action action, Func<bool> waitWhile)
+	static IEnumerator Run(Action action)
 	{
-		do yield return null; while (waitWhile != null && waitWhile());
+		yield return null;
 		action();
 	}
 }

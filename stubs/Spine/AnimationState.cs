@@ -1,28 +1,16 @@
 // Stand-in for the Spine runtime's AnimationState and TrackEntry (a renderer, not rebuilt): records each track's animation and raises Start/End/Complete as time passes; written for this project.
 using System;
-using UnityEngine;
 
 namespace Spine
 {
 	public class EventData
 	{
-		public string Name { get; private set; }
-		public int Int;
-		public float Float;
-		public string String;
-		public EventData(string name) { Name = name ?? throw new ArgumentNullException("name"); }
-		public override string ToString() { return Name; }
+		public string Name { get; }
 	}
 
 	public class Event
 	{
-		public EventData Data { get; private set; }
-		public float Time { get; private set; }
-		public int Int;
-		public float Float;
-		public string String;
-		public Event(float time, EventData data) { Data = data ?? throw new ArgumentNullException("data"); Time = time; }
-		public override string ToString() { return Data.Name; }
+		public EventData Data { get; }
 	}
 
 	public class TrackEntry
@@ -32,8 +20,6 @@ namespace Spine
 		public bool Loop;
 		public float TrackTime;
 		public float TimeScale = 1;
-		public float Delay;
-		public TrackEntry Next { get; internal set; }
 		internal int startFrame;
 		internal bool completed;
 
@@ -74,11 +60,6 @@ namespace Spine
 			return new TrackEntry { Animation = FindAnimation(animationName), TrackIndex = trackIndex, Loop = loop, startFrame = UnityEngine.Time.frameCount };
 		}
 
-		public TrackEntry GetCurrent(int trackIndex)
-		{
-			return trackIndex >= 0 && trackIndex < tracks.Count ? tracks.Items[trackIndex] : null;
-		}
-
 		void SetCurrent(int trackIndex, TrackEntry entry)
 		{
 			while (tracks.Count <= trackIndex) tracks.Add(null);
@@ -95,29 +76,8 @@ namespace Spine
 			return entry;
 		}
 
-		public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-		{
-			TrackEntry last = GetCurrent(trackIndex);
-			if (last == null) return SetAnimation(trackIndex, animationName, loop);
-			while (last.Next != null) last = last.Next;
-			TrackEntry entry = NewEntry(trackIndex, animationName, loop);
-			entry.Delay = delay;
-			last.Next = entry;
-			return entry;
-		}
-
-		public void ClearTrack(int trackIndex)
-		{
-			if (GetCurrent(trackIndex) != null) SetCurrent(trackIndex, null);
-		}
-
-		public void ClearTracks()
-		{
-			for (int i = 0; i < tracks.Count; i++) ClearTrack(i);
-		}
-
 		// Time moves the tracks on; an entry completes at the first update with time passing in a frame after the one it started in,
-		// and again at each loop end when its animation has a length. A queued entry follows once the current one is done.
+		// and again at each loop end when its animation has a length.
 		public void Update(float delta)
 		{
 			delta *= TimeScale;
@@ -138,9 +98,6 @@ namespace Spine
 					e.OnComplete();
 					Complete?.Invoke(e);
 				}
-				TrackEntry next = e.Next;
-				if (next != null && tracks.Items[i] == e && (e.Loop ? e.TrackTime >= Math.Max(next.Delay, len) : e.completed && e.TrackTime >= next.Delay))
-					SetCurrent(i, next);
 			}
 		}
 

@@ -16,26 +16,14 @@ namespace Spine
 			Items[Count++] = item;
 		}
 
-		public T this[int index]
-		{
-			get { if ((uint)index >= (uint)Count) throw new ArgumentOutOfRangeException("index"); return Items[index]; }
-			set { if ((uint)index >= (uint)Count) throw new ArgumentOutOfRangeException("index"); Items[index] = value; }
-		}
-
 		public IEnumerator<T> GetEnumerator() { for (int i = 0; i < Count; i++) yield return Items[i]; }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
 
 	public abstract class Attachment
 	{
-		public string Name { get; private set; }
-		protected Attachment(string name) { Name = name ?? throw new ArgumentNullException("name"); }
+		public string Name { get; }
 		public override string ToString() { return Name; }
-	}
-
-	public class RegionAttachment : Attachment
-	{
-		public RegionAttachment(string name) : base(name) { }
 	}
 
 	public class Skin
@@ -54,12 +42,6 @@ namespace Spine
 		public Dictionary<AttachmentKeyTuple, Attachment> Attachments { get; } = new Dictionary<AttachmentKeyTuple, Attachment>();
 
 		public Skin(string name) { Name = name ?? throw new ArgumentNullException("name"); }
-
-		public void AddAttachment(int slotIndex, string name, Attachment attachment)
-		{
-			if (attachment == null) throw new ArgumentNullException("attachment");
-			Attachments[new AttachmentKeyTuple(slotIndex, name)] = attachment;
-		}
 
 		public Attachment GetAttachment(int slotIndex, string name)
 		{
@@ -97,14 +79,6 @@ namespace Spine
 		public string attachmentName;
 		public float R = 1, G = 1, B = 1, A = 1;
 
-		public SlotData(int index, string name)
-		{
-			if (index < 0) throw new ArgumentException("index must be >= 0.", "index");
-			this.index = index;
-			this.name = name ?? throw new ArgumentNullException("name");
-		}
-
-		public string Name { get { return name; } }
 		public string AttachmentName { get { return attachmentName; } set { attachmentName = value; } }
 	}
 
@@ -123,7 +97,6 @@ namespace Spine
 		}
 
 		public SlotData Data { get { return data; } }
-		public Skeleton Skeleton { get { return skeleton; } }
 		public Attachment Attachment { get { return attachment; } set { attachment = value; } }
 
 		public void SetToSetupPose()
@@ -176,8 +149,6 @@ namespace Spine
 		public SkeletonData data;
 		public ExposedList<Slot> slots = new ExposedList<Slot>();
 		Skin skin;
-		public float R = 1, G = 1, B = 1, A = 1;
-		public bool flipX;
 
 		public Skeleton(SkeletonData data)
 		{
@@ -186,16 +157,7 @@ namespace Spine
 		}
 
 		public SkeletonData Data { get { return data; } }
-		public ExposedList<Slot> Slots { get { return slots; } }
-		public Skin Skin { get { return skin; } set { SetSkin(value); } }
-		public bool FlipX { get { return flipX; } set { flipX = value; } }
-
-		public void SetSkin(string skinName)
-		{
-			Skin s = data.FindSkin(skinName);
-			if (s == null) throw new ArgumentException("Skin not found: " + skinName, "skinName");
-			SetSkin(s);
-		}
+		public Skin Skin { get { return skin; } }
 
 		public void SetSkin(Skin newSkin)
 		{
@@ -219,26 +181,6 @@ namespace Spine
 			Attachment a = skin == null ? null : skin.GetAttachment(slotIndex, attachmentName);
 			if (a == null && data.DefaultSkin != null) a = data.DefaultSkin.GetAttachment(slotIndex, attachmentName);
 			return a;
-		}
-
-		public void SetToSetupPose() { SetSlotsToSetupPose(); }
-
-		public void SetSlotsToSetupPose()
-		{
-			for (int i = 0; i < slots.Count; i++) slots.Items[i].SetToSetupPose();
-		}
-
-		public Slot FindSlot(string slotName)
-		{
-			int i = FindSlotIndex(slotName);
-			return i < 0 ? null : slots.Items[i];
-		}
-
-		public int FindSlotIndex(string slotName)
-		{
-			if (slotName == null) throw new ArgumentNullException("slotName");
-			for (int i = 0; i < slots.Count; i++) if (slots.Items[i].data.name == slotName) return i;
-			return -1;
 		}
 	}
 }

@@ -25,7 +25,7 @@ namespace Spine.Unity
 		}
 	}
 
-	[RequireComponent(typeof(MeshRenderer), typeof(MeshFilter))]
+	[RequireComponent(typeof(MeshRenderer))]
 	public class SkeletonRenderer : MonoBehaviour
 	{
 		public SkeletonDataAsset skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
@@ -64,29 +64,7 @@ namespace Spine.Unity
 	public class SkeletonAnimation : SkeletonRenderer
 	{
 		[NonSerialized] public AnimationState state;
-		public bool loop;
 		public float timeScale = 1;
-		[SerializeField] string _animationName;
-
-		public AnimationState AnimationState { get { Initialize(false); return state; } }
-
-		public string AnimationName
-		{
-			get
-			{
-				if (!valid) return _animationName;
-				TrackEntry entry = state.GetCurrent(0);
-				return entry == null ? null : entry.Animation.Name;
-			}
-			set
-			{
-				if (_animationName == value) return;
-				_animationName = value;
-				if (!valid) return;
-				if (string.IsNullOrEmpty(value)) state.ClearTrack(0);
-				else state.SetAnimation(0, value, loop);
-			}
-		}
 
 		public override void Initialize(bool overwrite)
 		{
@@ -95,7 +73,6 @@ namespace Spine.Unity
 			state = null;
 			if (!valid) return;
 			state = new AnimationState(skeletonDataAsset.GetSkeletonData(false));
-			if (!string.IsNullOrEmpty(_animationName)) state.SetAnimation(0, _animationName, loop);
 		}
 
 		public virtual void Update()

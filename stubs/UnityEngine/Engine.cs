@@ -13,7 +13,6 @@ namespace UnityEngine
 		// Game types that a scene or prefab references only inside its own hierarchy, because the game makes them at run time
 		// (set by the host): a null field of such a type gets no new placeholder child, only an instance the hierarchy already holds.
 		public static readonly HashSet<Type> RuntimeMadeTypes = new HashSet<Type>();
-		public static bool QuitRequested { get; set; }
 		public static bool InStep { get; private set; }
 
 		internal enum Phase { None, Time, Start, Update, Coroutines, LateUpdate, Scenes, EndOfFrame, Destroy }
@@ -24,12 +23,9 @@ namespace UnityEngine
 		static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, double>> s_PendingDestroy = new List<KeyValuePair<Object, double>>();
 		internal static readonly List<Task> s_Downloads = new List<Task>();
 		internal static readonly List<Camera> s_Cameras = new List<Camera>();
-
-		class InvokeEntry { public MonoBehaviour Owner; public string Method; public double Due; public float Repeat; public bool Dead; }
 
 		// ---------------------------------------------------------------- frame driver
 		public static void Step()
@@ -51,13 +47,11 @@ namespace UnityEngine
 				{
 					if (mb.m_Destroyed || mb.m_Started || !mb.m_EnabledCalled) continue;
 					mb.m_Started = true;
-					if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine, "Start");
+					if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
 				}
 				s_Phase = Phase.Update;
-				RunFixedUpdates();
 				foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_Started && mb.m_EnabledCalled) Call(mb, "Update");
 				s_Phase = Phase.Coroutines;
-				RunInvokes();
 				foreach (var c in s_Coroutines.ToArray()) if (!c.m_Done && Ready(c)) Advance(c);
 				s_Phase = Phase.LateUpdate;
 				foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_Started && mb.m_EnabledCalled) Call(mb, "LateUpdate");
@@ -71,29 +65,9 @@ namespace UnityEngine
 				s_Objects.RemoveAll(o => o.m_Destroyed);
 				s_Behaviours.RemoveAll(b => b.m_Destroyed);
 				s_Coroutines.RemoveAll(c => c.m_Done);
-				s_Invokes.RemoveAll(i => i.Dead);
 				s_Cameras.RemoveAll(c => c.m_Destroyed);
 			}
 			finally { InStep = false; s_Phase = Phase.None; }
-		}
-		static double s_FixedAccum;
-		// FixedUpdate runs before Update, once per fixedDeltaTime of scaled time that has passed (at most 8 per step).
-		static void RunFixedUpdates()
-		{
-			float fdt = Time.fixedDeltaTime, dt = Time.s_DeltaTime;
-			if (fdt <= 0f) return;
-			s_FixedAccum += dt;
-			Time.s_DeltaTime = fdt;
-			try
-			{
-				for (int n = 0; n < 8 && s_FixedAccum + 1e-7 >= fdt; n++)
-				{
-					s_FixedAccum -= fdt;
-					foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_Started && mb.m_EnabledCalled) Call(mb, "FixedUpdate");
-				}
-			}
-			finally { Time.s_DeltaTime = dt; }
-			if (s_FixedAccum > fdt) s_FixedAccum = 0;
 		}
 		public static void Step(int frames) { for (int i = 0; i < frames; i++) Step(); }
 		public static bool StepUntil(Func<bool> condition, int maxFrames = 2000)
@@ -103,24 +77,16 @@ namespace UnityEngine
 			return false;
 		}
 
-		// Raised at the start of Reset, for other stand-ins that keep state of their own.
-		public static event Action Resetting;
 		public static void Reset()
 		{
-			Resetting?.Invoke();
 			foreach (var go in s_Objects.ToArray()) MarkDestroyed(go);
 			Resources.ClearCache();
-			s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingDestroy.Clear(); s_Cameras.Clear();
+			s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_PendingDestroy.Clear(); s_Cameras.Clear();
 			lock (s_Downloads) s_Downloads.Clear();
 			s_BuildingAsset = 0;
-			s_FixedAccum = 0;
-			QuitRequested = false;
 			SceneManagement.SceneManager.Reset();
 			Input.Reset();
 			Time.Reset();
-			PlayerPrefs.Reset();
-			Screen.Reset();
-			EventSystems.EventSystem.current = null;
 			Application.ClearHandlers();
 		}
 
@@ -167,7 +133,7 @@ namespace UnityEngine
 		{
 			foreach (var go in s_Objects.ToArray()) if (!go.m_Destroyed) yield return go;
 		}
-		internal static List<Object> FindLive(Type type, bool firstOnly = false)
+		internal static List<Object> FindLive(Type type)
 		{
 			var result = new List<Object>();
 			bool wantGo = type.IsAssignableFrom(typeof(GameObject));
@@ -176,14 +142,13 @@ namespace UnityEngine
 				if (go.m_Destroyed || !go.activeInHierarchy) continue;
 				if (wantGo) result.Add(go);
 				foreach (var c in go.m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) result.Add(c);
-				if (firstOnly && result.Count > 0) break;
 			}
 			return result;
 		}
 
 		// ---------------------------------------------------------------- components
 		internal static bool NeedsRect(Type t) =>
-			t.Namespace == "UnityEngine.UI" || typeof(EventSystems.UIBehaviour).IsAssignableFrom(t) || t == typeof(Canvas) || t == typeof(CanvasGroup) || t == typeof(CanvasRenderer);
+			t.Namespace == "UnityEngine.UI" || typeof(EventSystems.UIBehaviour).IsAssignableFrom(t);
 		static readonly Dictionary<Type, bool> s_UiLike = new Dictionary<Type, bool>();
 		// For objects the stand-in creates (scene objects, placeholders, prefab files): does this component belong on a UI object?
 		internal static bool LooksLikeUI(Type t)
@@ -197,7 +162,7 @@ namespace UnityEngine
 				foreach (var f in Cloner.SerializedFields(t))
 				{
 					var ft = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
-					if (ft == typeof(RectTransform) || ft == typeof(Canvas) || (typeof(Component).IsAssignableFrom(ft) && ft.Namespace == "UnityEngine.UI")) { v = true; break; }
+					if (ft == typeof(RectTransform) || (typeof(Component).IsAssignableFrom(ft) && ft.Namespace == "UnityEngine.UI")) { v = true; break; }
 				}
 			s_UiLike[t] = v;
 			return v;
@@ -227,8 +192,7 @@ namespace UnityEngine
 			if (type == typeof(RectTransform)) return EnsureRectTransform(go);
 			if (type.IsAbstract || type.IsInterface) { Debug.LogError("Cannot add component of type '" + type.Name + "' because it is abstract."); return null; }
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (rt != null && !rt.IsAbstract && go.GetComponent(rt) == null) AddComponent(go, rt);
+				if (req.m_Type0 != null && !req.m_Type0.IsAbstract && go.GetComponent(req.m_Type0) == null) AddComponent(go, req.m_Type0);
 			if (NeedsRect(type)) EnsureRectTransform(go);
 			var c = CreateComponent(go, type);
 			if (c is MonoBehaviour mb && !go.m_IsAsset)
@@ -273,33 +237,6 @@ namespace UnityEngine
 			if (m == null) return null;
 			try { return m.Invoke(mb, null); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
-		}
-		// Calls a method by name with no argument or one argument (SendMessage, Invoke, StartCoroutine(string)).
-		internal static object CallByName(MonoBehaviour mb, string name, object arg, out bool found)
-		{
-			found = false;
-			MethodInfo zero = null, one = null;
-			for (var t = mb.GetType(); t != null && t != typeof(Object); t = t.BaseType)
-				foreach (var m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-				{
-					if (m.Name != name || m.IsGenericMethodDefinition) continue;
-					var ps = m.GetParameters();
-					if (ps.Length == 0 && zero == null) zero = m;
-					else if (ps.Length == 1 && one == null && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) one = m;
-				}
-			var pick = arg != null ? one ?? zero : zero ?? one;
-			if (pick == null) return null;
-			found = true;
-			try { return pick.Invoke(mb, pick.GetParameters().Length == 0 ? null : new[] { arg }); }
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
-		}
-		internal static bool Send(GameObject go, string method, object arg)
-		{
-			if (go.m_Destroyed || (!go.m_IsAsset && !go.activeInHierarchy)) return false;
-			bool any = false;
-			foreach (var c in go.m_Components.ToArray())
-				if (c is MonoBehaviour mb && !mb.m_Destroyed) { CallByName(mb, method, arg, out bool f); any |= f; }
-			return any;
 		}
 
 		static void AwakeAndEnable(MonoBehaviour mb)
@@ -386,7 +323,6 @@ namespace UnityEngine
 						if (callbacks) DisableCall(mb);
 						StopAll(mb);
 						if (callbacks && mb.m_Awoken && !mb.m_DestroyCalled) { mb.m_DestroyCalled = true; Call(mb, "OnDestroy"); }
-						CancelInvoke(mb, null);
 					}
 					c.m_GameObject?.m_Components.Remove(c);
 					c.m_Destroyed = true;
@@ -408,13 +344,13 @@ namespace UnityEngine
 				foreach (var c in g.m_Components)
 				{
 					c.m_Destroyed = true;
-					if (c is MonoBehaviour mb) { StopAll(mb); CancelInvoke(mb, null); }
+					if (c is MonoBehaviour mb) StopAll(mb);
 				}
 			});
 		}
 
 		// ---------------------------------------------------------------- coroutines
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null) throw new NullReferenceException("routine is null");
 			if (mb.m_Destroyed) return null;
@@ -424,7 +360,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + go.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { m_Owner = mb, m_Routine = routine, m_MethodName = methodName };
+			var c = new Coroutine { m_Owner = mb, m_Routine = routine };
 			c.m_Stack.Add(routine);
 			mb.m_Coroutines.Add(c);
 			s_Coroutines.Add(c);
@@ -493,35 +429,7 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		// ---------------------------------------------------------------- Invoke
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
-		{
-			if (repeat == 0f) repeat = -1f;
-			s_Invokes.Add(new InvokeEntry { Owner = mb, Method = method, Due = Time.s_Time + Math.Max(0f, time), Repeat = repeat });
-		}
-		internal static void CancelInvoke(MonoBehaviour mb, string method)
-		{
-			foreach (var i in s_Invokes) if (i.Owner == (object)mb && (method == null || i.Method == method)) i.Dead = true;
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			foreach (var i in s_Invokes) if (!i.Dead && i.Owner == (object)mb && (method == null || i.Method == method)) return true;
-			return false;
-		}
-		static void RunInvokes()
-		{
-			foreach (var i in s_Invokes.ToArray())
-			{
-				if (i.Dead || Time.s_Time + 1e-6 < i.Due) continue;
-				if (i.Owner.m_Destroyed) { i.Dead = true; continue; }
-				if (i.Repeat > 0f) i.Due += i.Repeat; else i.Dead = true;
-				CallByName(i.Owner, i.Method, null, out bool found);
-				if (!found) { Debug.LogError("Trying to Invoke method: " + i.Owner.GetType().Name + "." + i.Method + " couldn't be called."); i.Dead = true; }
-			}
-		}
 	}
 
 	public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
-	public class UnassignedReferenceException : Exception { public UnassignedReferenceException(string message) : base(message) { } }
 }

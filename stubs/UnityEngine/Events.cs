@@ -1,52 +1,6 @@
-// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction), written for this project (not Unity's code).
-using System;
-using System.Collections.Generic;
+// Stand-in for Unity's UnityEngine.Events (UnityAction), written for this project (not Unity's code).
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
-
-	[Serializable]
-	public abstract class UnityEventBase
-	{
-		internal readonly List<Delegate> m_Calls = new List<Delegate>();
-		internal void Add(Delegate d) { if (d != null) m_Calls.Add(d); }
-		internal void Remove(Delegate d) { int i = m_Calls.LastIndexOf(d); if (i >= 0) m_Calls.RemoveAt(i); }
-		public void RemoveAllListeners() => m_Calls.Clear();
-		public int GetPersistentEventCount() => 0;
-		internal int ListenerCount => m_Calls.Count;
-	}
-
-	[Serializable]
-	public class UnityEvent : UnityEventBase
-	{
-		public void AddListener(UnityAction call) => Add(call);
-		public void RemoveListener(UnityAction call) => Remove(call);
-		public void Invoke() { foreach (UnityAction d in m_Calls.ToArray()) d(); }
-	}
-	[Serializable]
-	public class UnityEvent<T0> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0> call) => Add(call);
-		public void RemoveListener(UnityAction<T0> call) => Remove(call);
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> d in m_Calls.ToArray()) d(arg0); }
-	}
-	[Serializable]
-	public class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) => Add(call);
-		public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-		public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> d in m_Calls.ToArray()) d(arg0, arg1); }
-	}
-	[Serializable]
-	public class UnityEvent<T0, T1, T2> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
-		public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
-		public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> d in m_Calls.ToArray()) d(arg0, arg1, arg2); }
-	}
 }

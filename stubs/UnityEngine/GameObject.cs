@@ -1,12 +1,9 @@
 // Stand-in for Unity's GameObject, written for this project (not Unity's code).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> m_Components = new List<Component>();
@@ -15,7 +12,6 @@ namespace UnityEngine
 		internal SceneManagement.SceneData m_Scene;
 		string m_Tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -32,7 +28,6 @@ namespace UnityEngine
 		public Transform transform => (Transform)m_Components[0];
 		public GameObject gameObject => this;
 		public bool activeSelf => m_ActiveSelf;
-		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public bool activeInHierarchy
 		{
 			get
@@ -42,11 +37,9 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool isStatic { get; set; }
 		public int layer { get; set; }
 		public string tag { get => m_Tag; set => m_Tag = value ?? "Untagged"; }
 		public bool CompareTag(string tag) => m_Tag == tag;
-		public SceneManagement.Scene scene => new SceneManagement.Scene(transform.root.gameObject.m_Scene);
 
 		public void SetActive(bool value)
 		{
@@ -62,10 +55,8 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { foreach (var c in m_Components) if (!c.m_Destroyed && c is T t) return t; return default; }
 		public Component GetComponent(Type type) { foreach (var c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c; return null; }
-		public Component GetComponent(string type) { foreach (var c in m_Components) if (!c.m_Destroyed && c.GetType().Name == type) return c; return null; }
 		public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
 		public void GetComponents<T>(List<T> results) { results.Clear(); foreach (var c in m_Components) if (!c.m_Destroyed && c is T t) results.Add(t); }
-		public Component[] GetComponents(Type type) { var l = new List<Component>(); foreach (var c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) l.Add(c); return l.ToArray(); }
 
 		internal void Walk(bool includeInactive, Func<GameObject, bool> visit)
 		{
@@ -86,12 +77,6 @@ namespace UnityEngine
 			Walk(includeInactive, g => { var c = g.GetComponent<T>(); if (c != null) { found = c; return true; } return false; });
 			return found;
 		}
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			Component found = null;
-			Walk(includeInactive, g => (found = g.GetComponent(type)) != null);
-			return found;
-		}
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
@@ -99,57 +84,15 @@ namespace UnityEngine
 			result.Clear();
 			Walk(includeInactive, g => { foreach (var c in g.m_Components) if (!c.m_Destroyed && c is T t) result.Add(t); return false; });
 		}
-		public void GetComponentsInChildren<T>(List<T> result) => GetComponentsInChildren(false, result);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			var l = new List<Component>();
-			Walk(includeInactive, g => { l.AddRange(g.GetComponents(type)); return false; });
-			return l.ToArray();
-		}
-		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-		public T GetComponentInParent<T>(bool includeInactive)
+		public T GetComponentInParent<T>()
 		{
 			for (var t = transform; t != null; t = t.m_Parent)
 			{
-				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
+				if (!t.m_GameObject.activeInHierarchy) continue;
 				var c = t.m_GameObject.GetComponent<T>();
 				if (c != null) return c;
 			}
 			return default;
-		}
-		public Component GetComponentInParent(Type type)
-		{
-			for (var t = transform; t != null; t = t.m_Parent)
-				if (t.m_GameObject.activeInHierarchy) { var c = t.m_GameObject.GetComponent(type); if (c != null) return c; }
-			return null;
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var l = new List<T>();
-			for (var t = transform; t != null; t = t.m_Parent)
-				if (includeInactive || t.m_GameObject.activeInHierarchy) l.AddRange(t.m_GameObject.GetComponents<T>());
-			return l.ToArray();
-		}
-
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			Walk(false, g => { any |= Engine.Send(g, methodName, parameter); return false; });
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (var t = transform; t != null; t = t.m_Parent) any |= Engine.Send(t.m_GameObject, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string name)
@@ -171,14 +114,6 @@ namespace UnityEngine
 			}
 			foreach (var go in Engine.LiveObjects()) if (go.name == name && go.activeInHierarchy) return go;
 			return null;
-		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) { foreach (var go in Engine.LiveObjects()) if (go.m_Tag == tag && go.activeInHierarchy) return go; return null; }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var l = new List<GameObject>();
-			foreach (var go in Engine.LiveObjects()) if (go.m_Tag == tag && go.activeInHierarchy) l.Add(go);
-			return l.ToArray();
 		}
 	}
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Reflection;
 using System.Text;
 using System.Text.Json;
 
@@ -13,19 +12,17 @@ namespace UnityEngine
 	{
 		static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-		public static string ToJson(object obj) => ToJson(obj, false);
-		public static string ToJson(object obj, bool prettyPrint)
+		public static string ToJson(object obj)
 		{
 			if (obj == null) return "";
 			var t = obj.GetType();
 			if (t.IsPrimitive || t.IsEnum || obj is string || t.IsArray || Cloner.IsListType(t)) return "{}";
 			var sb = new StringBuilder();
-			WriteObject(sb, obj, prettyPrint, 0, 0);
+			WriteObject(sb, obj, 0);
 			return sb.ToString();
 		}
 
-		static void NewLine(StringBuilder sb, bool pretty, int indent) { if (pretty) sb.Append('\n').Append(' ', indent * 4); }
-		static void WriteObject(StringBuilder sb, object obj, bool pretty, int indent, int depth)
+		static void WriteObject(StringBuilder sb, object obj, int depth)
 		{
 			sb.Append('{');
 			bool first = true;
@@ -33,15 +30,13 @@ namespace UnityEngine
 			{
 				if (!first) sb.Append(',');
 				first = false;
-				NewLine(sb, pretty, indent + 1);
 				WriteString(sb, f.Name);
-				sb.Append(pretty ? ": " : ":");
-				WriteValue(sb, f.GetValue(obj), f.FieldType, pretty, indent + 1, depth);
+				sb.Append(":");
+				WriteValue(sb, f.GetValue(obj), f.FieldType, depth);
 			}
-			if (!first) NewLine(sb, pretty, indent);
 			sb.Append('}');
 		}
-		static void WriteValue(StringBuilder sb, object v, Type type, bool pretty, int indent, int depth)
+		static void WriteValue(StringBuilder sb, object v, Type type, int depth)
 		{
 			if (type.IsEnum) { sb.Append(Convert.ToInt64(v, Inv).ToString(Inv)); return; }
 			switch (v)
@@ -65,16 +60,14 @@ namespace UnityEngine
 					{
 						if (!first) sb.Append(',');
 						first = false;
-						NewLine(sb, pretty, indent + 1);
-						WriteValue(sb, e, et, pretty, indent + 1, depth);
+						WriteValue(sb, e, et, depth);
 					}
-				if (!first) NewLine(sb, pretty, indent);
 				sb.Append(']');
 				return;
 			}
 			if (v == null && depth < 7) { try { v = Activator.CreateInstance(type, true); } catch (Exception) { } }
 			if (v == null || depth >= 7) { sb.Append("{}"); return; }
-			WriteObject(sb, v, pretty, indent, depth + 1);
+			WriteObject(sb, v, depth + 1);
 		}
 		static string Num(string s) => s.Contains(".") || s.Contains("E") || s.Contains("N") || s.Contains("I") ? s : s + ".0";
 		static void WriteString(StringBuilder sb, string s)
@@ -109,11 +102,6 @@ namespace UnityEngine
 			catch (MissingMethodException) { obj = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type); }
 			Overwrite(json, obj);
 			return obj;
-		}
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-			Overwrite(json, objectToOverwrite);
 		}
 		static void Overwrite(string json, object obj)
 		{

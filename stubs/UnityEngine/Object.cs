@@ -1,10 +1,9 @@
 // Stand-in for Unity's UnityEngine.Object (identity, destroyed-equals-null, Destroy, Instantiate, Find), written for this project (not Unity's code).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { HideAndDontSave = 61 }
 
 	public class Object
 	{
@@ -42,9 +41,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Engine.ScheduleDestroy(obj, 0f);
 		public static void Destroy(Object obj, float t) => Engine.ScheduleDestroy(obj, t);
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj, true);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj, true);
-		public static void DestroyObject(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -52,16 +48,10 @@ namespace UnityEngine
 			go.transform.root.gameObject.m_Scene = SceneManagement.SceneManager.s_DontDestroy;
 		}
 
-		public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, false, default, default);
-		public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, false, default, default);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace, false, default, default);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, true, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, true, true, position, rotation);
+		public static Object Instantiate(Object original) => Cloner.Instantiate(original, false, default, default);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, true, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
@@ -69,8 +59,5 @@ namespace UnityEngine
 			foreach (var o in Engine.FindLive(typeof(T))) list.Add((T)o);
 			return list.ToArray();
 		}
-		public static Object[] FindObjectsOfType(Type type) => Engine.FindLive(type).ToArray();
-		public static T FindObjectOfType<T>() where T : Object { var l = Engine.FindLive(typeof(T), true); return l.Count > 0 ? (T)l[0] : null; }
-		public static Object FindObjectOfType(Type type) { var l = Engine.FindLive(type, true); return l.Count > 0 ? l[0] : null; }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources, its asset types (TextAsset, Sprite, Texture2D, AudioClip, Mesh, Material, Font, ScriptableObject) and the project's text prefab files, written for this project (not Unity's code).
+// Stand-in for Unity's Resources, its asset types (TextAsset, Sprite, AudioClip, Mesh, ScriptableObject) and the project's text prefab files, written for this project (not Unity's code).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,12 +57,6 @@ namespace UnityEngine
 			}
 			return Blank(type, LastPart(path));
 		}
-		public static T[] LoadAll<T>(string path) where T : Object { var o = Load<T>(path); return (object)o != null ? new[] { o } : new T[0]; }
-		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-		public static ResourceRequest LoadAsync(string path, Type type) { var r = new ResourceRequest { asset = Load(path, type) }; r.Complete(); return r; }
-		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-		public static void UnloadAsset(Object assetToUnload) { }
 
 		internal static string LastPart(string path) { path = path.TrimEnd('/'); int i = path.LastIndexOf('/'); return i < 0 ? path : path.Substring(i + 1); }
 
@@ -167,15 +161,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
-
 	public class TextAsset : Object
 	{
 		[SerializeField] byte[] m_Bytes;
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
-		public byte[] bytes => m_Bytes;
 		public string text
 		{
 			get
@@ -194,111 +185,21 @@ namespace UnityEngine
 		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 	}
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-
-	public class Texture : Object
-	{
-		[SerializeField] internal int m_Width, m_Height;
-		public virtual int width { get => m_Width; set => m_Width = value; }
-		public virtual int height { get => m_Height; set => m_Height = value; }
-		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
-	}
-	public class Texture2D : Texture
-	{
-		[SerializeField] Color[] m_Pixels = new Color[0];
-		public Texture2D() { }
-		public Texture2D(int width, int height) { m_Width = width; m_Height = height; m_Pixels = new Color[Math.Max(0, width * height)]; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); for (int i = 0; i < 16; i++) t.m_Pixels[i] = Color.white; return t; } }
-		public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < m_Width && y < m_Height ? m_Pixels[y * m_Width + x] : Color.clear;
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = c; }
-		public Color[] GetPixels() => (Color[])m_Pixels.Clone();
-		public void SetPixels(Color[] colors) { if (colors != null && colors.Length == m_Pixels.Length) m_Pixels = (Color[])colors.Clone(); }
-		public void Apply() { }
-		public bool LoadImage(byte[] data) => false;
-		public byte[] EncodeToPNG() => new byte[0];
-	}
-
 	public sealed class Sprite : Object
 	{
-		[SerializeField] Texture2D m_Texture;
-		[SerializeField] Rect m_Rect;
-		[SerializeField] Vector2 m_Pivot;
+		[SerializeField] Rect m_Rect = default;
 		[SerializeField] float m_PixelsPerUnit = 100f;
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-			new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), m_PixelsPerUnit = pixelsPerUnit };
 		public Rect rect => m_Rect;
-		public Rect textureRect => m_Rect;
-		public Texture2D texture => m_Texture;
-		public Vector2 pivot => m_Pivot;
 		public float pixelsPerUnit => m_PixelsPerUnit;
-		public Bounds bounds => new Bounds(new Vector3((m_Rect.width / 2f - m_Pivot.x) / m_PixelsPerUnit, (m_Rect.height / 2f - m_Pivot.y) / m_PixelsPerUnit), new Vector3(m_Rect.width / m_PixelsPerUnit, m_Rect.height / m_PixelsPerUnit));
 	}
 
 	public sealed class AudioClip : Object
 	{
-		[SerializeField] int m_Samples, m_Channels = 1, m_Frequency = 44100;
+		[SerializeField] int m_Samples = 0, m_Frequency = 44100;
 		public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
-		public int samples => m_Samples;
-		public int channels => m_Channels;
-		public int frequency => m_Frequency;
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-			new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
 	}
 
 	public sealed class Mesh : Object
 	{
-		[SerializeField] Vector3[] m_Vertices = new Vector3[0];
-		[SerializeField] int[] m_Triangles = new int[0];
-		[SerializeField] Vector2[] m_Uv = new Vector2[0];
-		public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set => m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); }
-		public int[] triangles { get => (int[])m_Triangles.Clone(); set => m_Triangles = (int[])(value ?? new int[0]).Clone(); }
-		public Vector2[] uv { get => (Vector2[])m_Uv.Clone(); set => m_Uv = (Vector2[])(value ?? new Vector2[0]).Clone(); }
-		public int vertexCount => m_Vertices.Length;
-		public Bounds bounds
-		{
-			get
-			{
-				if (m_Vertices.Length == 0) return new Bounds(Vector3.zero, Vector3.zero);
-				var b = new Bounds(m_Vertices[0], Vector3.zero);
-				foreach (var v in m_Vertices) b.Encapsulate(v);
-				return b;
-			}
-		}
-		public void Clear() { m_Vertices = new Vector3[0]; m_Triangles = new int[0]; m_Uv = new Vector2[0]; }
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
-	}
-
-	public class Shader : Object
-	{
-		public static Shader Find(string name) => new Shader { name = name };
-	}
-	public class Material : Object
-	{
-		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] Texture m_MainTexture;
-		[SerializeField] Shader m_Shader;
-		public Material() { }
-		public Material(Shader shader) { m_Shader = shader; }
-		public Material(Material source) { m_Color = source.m_Color; m_MainTexture = source.m_MainTexture; m_Shader = source.m_Shader; name = source.name; }
-		public Color color { get => m_Color; set => m_Color = value; }
-		public Texture mainTexture { get => m_MainTexture; set => m_MainTexture = value; }
-		public Shader shader { get => m_Shader; set => m_Shader = value; }
-		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
-		public void SetColor(string prop, Color c) { if (prop == "_Color") m_Color = c; else m_Props[prop] = c; }
-		public Color GetColor(string prop) => prop == "_Color" ? m_Color : m_Props.TryGetValue(prop, out var v) && v is Color c ? c : Color.clear;
-		public void SetFloat(string prop, float f) { m_Props[prop] = f; }
-		public float GetFloat(string prop) => m_Props.TryGetValue(prop, out var v) && v is float f ? f : 0f;
-	}
-
-	public sealed class Font : Object
-	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
-		public int fontSize => 14;
 	}
 }

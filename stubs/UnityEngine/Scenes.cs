@@ -21,20 +21,9 @@ namespace UnityEngine.SceneManagement
 		internal readonly SceneData m_Data;
 		internal Scene(SceneData data) { m_Data = data; }
 		public string name => m_Data?.name;
-		public string path => m_Data?.path;
 		public int handle => m_Data?.handle ?? 0;
-		public int buildIndex => -1;
 		public bool isLoaded => m_Data != null && m_Data.isLoaded;
 		public bool IsValid() => m_Data != null;
-		public int rootCount => GetRootGameObjects().Length;
-		public GameObject[] GetRootGameObjects()
-		{
-			var l = new List<GameObject>();
-			if (m_Data != null) foreach (var go in Engine.LiveObjects()) if (go.transform.m_Parent == null && go.m_Scene == m_Data) l.Add(go);
-			return l.ToArray();
-		}
-		public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
-		public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
 		public bool Equals(Scene o) => m_Data == o.m_Data;
 		public override bool Equals(object o) => o is Scene s && Equals(s);
 		public override int GetHashCode() => handle;
@@ -49,11 +38,8 @@ namespace UnityEngine.SceneManagement
 		internal static SceneData s_DontDestroy = new SceneData("DontDestroyOnLoad");
 		internal static readonly List<object> s_Pending = new List<object>();
 		internal static string s_LoadedLevelName = "";
-		internal static double s_LevelLoadTime;
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-		public static event UnityAction<Scene> sceneUnloaded;
-		public static event UnityAction<Scene, Scene> activeSceneChanged;
 
 		static SceneManager() { Reset(); }
 		internal static void Reset()
@@ -65,31 +51,16 @@ namespace UnityEngine.SceneManagement
 			s_Loading = null;
 			s_DontDestroy = new SceneData("DontDestroyOnLoad");
 			s_LoadedLevelName = "";
-			s_LevelLoadTime = 0;
-			sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
+			sceneLoaded = null;
 		}
 		internal static SceneData SceneForNewObjects => s_Loading ?? s_Active;
 
-		public static int sceneCount => s_Scenes.Count;
-		public static Scene GetActiveScene() => new Scene(s_Active);
-		public static bool SetActiveScene(Scene scene)
-		{
-			if (!scene.isLoaded) return false;
-			var old = s_Active; s_Active = scene.m_Data;
-			activeSceneChanged?.Invoke(new Scene(old), scene);
-			return true;
-		}
-		public static Scene GetSceneAt(int index) => new Scene(s_Scenes[index]);
 		public static Scene GetSceneByName(string name)
 		{
 			foreach (var s in s_Scenes) if (s.isLoaded && (s.name == name || s.path == name)) return new Scene(s);
 			return default;
 		}
-		public static Scene GetSceneByPath(string path) => GetSceneByName(path);
-		public static void MoveGameObjectToScene(GameObject go, Scene scene) { if (scene.IsValid()) go.transform.root.gameObject.m_Scene = scene.m_Data; }
 
-		public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-		public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
 		public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
@@ -110,7 +81,6 @@ namespace UnityEngine.SceneManagement
 			s_Pending.Add(p);
 			return p.Op;
 		}
-		public static bool UnloadScene(string sceneName) => UnloadSceneAsync(sceneName) != null;
 
 		internal static void BeginFrame()
 		{
@@ -120,7 +90,7 @@ namespace UnityEngine.SceneManagement
 		{
 			foreach (Pending p in s_Pending.ToArray())
 			{
-				if (p.Due > Time.s_FrameCount || (p.Unload == null && !p.Op.allowSceneActivation)) continue;
+				if (p.Due > Time.s_FrameCount) continue;
 				s_Pending.Remove(p);
 				if (p.Unload != null) CompleteUnload(p); else CompleteLoad(p);
 			}
@@ -138,11 +108,8 @@ namespace UnityEngine.SceneManagement
 				DestroyRoots(s => s != s_DontDestroy);
 				foreach (var s in s_Scenes) s.isLoaded = false;
 				s_Scenes.Clear();
-				var old = s_Active;
 				s_Scenes.Add(sd);
 				s_Active = sd;
-				s_LevelLoadTime = Time.s_Time;
-				Raise(activeSceneChanged, new Scene(old), new Scene(sd));
 			}
 			else s_Scenes.Add(sd);
 			s_LoadedLevelName = sd.name;
@@ -168,10 +135,8 @@ namespace UnityEngine.SceneManagement
 				if (s_Scenes.Count == 0) s_Scenes.Add(new SceneData(""));
 				s_Active = s_Scenes[0];
 			}
-			try { sceneUnloaded?.Invoke(new Scene(sd)); } catch (Exception e) { Debug.LogException(e); }
 			p.Op.Complete();
 			Engine.ResumeWaitingOn(p.Op);
 		}
-		static void Raise(UnityAction<Scene, Scene> h, Scene a, Scene b) { try { h?.Invoke(a, b); } catch (Exception e) { Debug.LogException(e); } }
 	}
 }

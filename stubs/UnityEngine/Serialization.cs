@@ -44,7 +44,7 @@ namespace UnityEngine
 			return t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
-		internal static Object Instantiate(Object original, Transform parent, bool worldStays, bool placed, Vector3 position, Quaternion rotation)
+		internal static Object Instantiate(Object original, bool placed, Vector3 position, Quaternion rotation)
 		{
 			if ((object)original == null || original.m_Destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -60,9 +60,7 @@ namespace UnityEngine
 			var root = CloneObject(src, map, pairs);
 			root.name = src.name + "(Clone)";
 			foreach (var p in pairs) CopyFields(p.Key, p.Value, map);
-			if (parent != null) root.transform.SetParent(parent, worldStays && !placed);
 			if (placed) { root.transform.position = position; root.transform.rotation = rotation; }
-			else if (parent != null && worldStays) { }
 			root.m_ActiveSelf = src.m_ActiveSelf;
 			if (root.activeInHierarchy) Engine.Activate(root);
 			return map[original];

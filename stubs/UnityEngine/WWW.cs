@@ -66,8 +66,6 @@ namespace UnityEngine
 		public bool isDone => m_Done && Time.frameCount > m_Frame;
 		public override bool keepWaiting => !isDone;
 		public float progress => isDone ? 1f : m_Total > 0 ? (float)m_Received / m_Total * 0.99f : 0f;
-		public float uploadProgress => isDone ? 1f : 0f;
-		public int bytesDownloaded => (int)m_Received;
 		public string error => isDone ? m_Error : null;
 		public byte[] bytes => isDone ? m_Bytes : new byte[0];
 		public string text
@@ -79,10 +77,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
 			}
 		}
-		public Texture2D texture => new Texture2D(0, 0);
-		public AudioClip GetAudioClip() => AudioClip.Create(Resources.LastPart(m_Url ?? ""), 0, 1, 44100, false);
 		public void Dispose() { }
-		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
 	}
 }

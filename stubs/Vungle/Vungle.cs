@@ -12,13 +12,11 @@ public static class Vungle
 {
 	public static event Action onAdStartedEvent;
 	public static event Action<AdFinishedEventArgs> onAdFinishedEvent;
-	public static event Action<bool> adPlayableEvent;
 
 	static string appId;
-	static bool available, paused, playing;
+	static bool available, playing;
 
 	public static void init(string appId) { Vungle.appId = appId; }
-	public static void init(string androidId, string iosId, string winId) { init(!string.IsNullOrEmpty(androidId) ? androidId : !string.IsNullOrEmpty(iosId) ? iosId : winId); }
 
 	public static bool isAdvertAvailable() { return appId != null && available && !playing; }
 
@@ -27,7 +25,6 @@ public static class Vungle
 	{
 		if (available == value) return;
 		available = value;
-		if (appId != null && adPlayableEvent != null) adPlayableEvent(value);
 	}
 
 	public static void playAd()
@@ -40,9 +37,6 @@ public static class Vungle
 		{
 			playing = false;
 			if (onAdFinishedEvent != null) onAdFinishedEvent(new AdFinishedEventArgs { IsCompletedView = true, TimeWatched = Time.realtimeSinceStartup - start });
-		}, () => paused);
+		});
 	}
-
-	public static void onPause() { paused = true; }
-	public static void onResume() { paused = false; }
 }
