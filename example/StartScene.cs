@@ -107,6 +107,11 @@ public static class StartScene
 		ui.logTextPrefab.transform.SetParent(content, false);
 		ui.logTextPrefab.AddComponent<Image>();
 		Child(ui.logTextPrefab.transform, "Text").gameObject.AddComponent<Text>();
+		// the pause screen's log view, held the same way.
+		UI_Pause pause = ui.pasuePanel;
+		pause.logTextPrefab.transform.SetParent(Child(pause.logPanel.transform, "Content"), false);
+		pause.logTextPrefab.AddComponent<Image>();
+		Child(pause.logTextPrefab.transform, "Text").gameObject.AddComponent<Text>();
 	}
 
 	static Transform Child(Transform parent, string name)

@@ -72,7 +72,8 @@ namespace UnityEngine
 		public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
 		public bool loop { get => m_Loop; set => m_Loop = value; }
 		public bool mute { get => m_Mute; set => m_Mute = value; }
-		public void Play() { }
-		public void Stop() { }
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
 	}
 }
