@@ -63,7 +63,7 @@ public class UI_Finished:MonoBehaviour
                 continue;
             }
             UI_PlayerInfo_Detail_PassiveItem itemIcon=null;
-            if (i >= detail_PassiveItemList.Count)
+            if (passiveCount >= detail_PassiveItemList.Count)
             {
                 itemIcon = Instantiate(detail_PassiveItemPrefab);
                 itemIcon.transform.SetParent(detail_PassiveRoot);
@@ -72,7 +72,7 @@ public class UI_Finished:MonoBehaviour
             }
             else
             {
-                itemIcon = detail_PassiveItemList[i];
+                itemIcon = detail_PassiveItemList[passiveCount];
             }
             string passiveName = player.passiveManager.passiveList[i].passiveData.passiveName;
             string passiveDes = player.passiveManager.passiveList[i].passiveData.passiveDes;
@@ -88,7 +88,7 @@ public class UI_Finished:MonoBehaviour
             passiveCount++;
         }
         detail_PassiveRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(0, Mathf.Max(584, 200 * (player.passiveManager.passiveList.Count / 2 + player.passiveManager.passiveList.Count % 2)));
-        for (int i = detail_PassiveItemList.Count - 1; i >= player.passiveManager.passiveList.Count; i--)
+        for (int i = detail_PassiveItemList.Count - 1; i >= passiveCount; i--)
         {
             GameObject.Destroy(detail_PassiveItemList[i].gameObject);
             detail_PassiveItemList.RemoveAt(i);
