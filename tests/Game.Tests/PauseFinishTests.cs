@@ -181,6 +181,8 @@ public class PauseFinishTests : GameTest
 		Assert.Equal(had + 3, RuntimeDataManager.resouceItemData.GetResourceCount(resource));
 		Assert.Equal(player.soul, RuntimeDataManager.worldData.curMainPlayerSoul);
 		Assert.Equal(1, RuntimeDataManager.worldData.GetKDDataByRoleId(2001).killCount);
+		Assert.True(RuntimeDataManager.worldData.isFinishNormalLevels); // a victory counts the kills as experience, this run's too
+		Assert.Equal(1, RuntimeDataManager.worldData.GetKDDataByRoleId(2001).exp);
 
 		Finish.OnBTNCallback_Restart();
 		Assert.False(Finish.gameObject.activeSelf);

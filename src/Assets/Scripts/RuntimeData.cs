@@ -832,6 +832,7 @@ public class RuntimeData_WorldData
 
     public void SetIsFinishedNormalLevels()
     {
+        isFinishNormalLevels = true;
     }
 
     #region page logic
