@@ -76,7 +76,7 @@ public static class StartScene
 		}
 	}
 
-	// What the UI scene holds beyond single references: the slots and stars of the input panel.
+	// What the UI scene holds beyond single references: the slots and stars of the input panel, its keys (the pick key hidden), the active hint's name in its panel.
 	static void HoldPanelContents(UIManager ui)
 	{
 		UI_Controller_Input input = ui.combatfieldPanel.inputPanel;
@@ -85,6 +85,8 @@ public static class StartScene
 		input.starList.AddRange(Slots(input.starGO.transform, "Star", 3, 1));
 		Engine.AddSceneComponent<UI_Controller_Input_Key>(input.hpBottleGameobject);
 		Engine.AddSceneComponent<UI_Controller_Input_Key>(input.pickBTN).keyValue = CombatField_Zones.PICK_ORDER;
+		input.pickBTN.SetActive(false);
+		input.activeObjName.transform.SetParent(input.activeObjectPanel.transform, false);
 		foreach (string hint in new[] { "move", "attack" })
 		{
 			Child(Child(input.tutorial_move_attack.transform, hint), "text").gameObject.AddComponent<Text>();

@@ -27,8 +27,9 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 		static readonly Dictionary<KeyCode, int> s_Down = new Dictionary<KeyCode, int>();
 
-		// The stand-in's own controls: a key pressed here is down during the next frame step and stays held (nothing releases it before Engine.Reset).
+		// The stand-in's own controls: a key pressed here is down during the next frame step and stays held until released (or Engine.Reset).
 		public static void PressKey(KeyCode key) { if (s_Held.Add(key)) s_Down[key] = Time.frameCount + 1; }
+		public static void ReleaseKey(KeyCode key) { s_Held.Remove(key); }
 		internal static void Reset() { s_Held.Clear(); s_Down.Clear(); }
 
 		static bool ThisStep<T>(Dictionary<T, int> d, T k) => Engine.InStep && d.TryGetValue(k, out int f) && f == Time.frameCount;
