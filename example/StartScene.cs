@@ -1,5 +1,6 @@
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -62,18 +63,29 @@ public static class StartScene
 	}
 
 	// Values the prefabs hold that the plain prefab files cannot: the combat camera's view size and follow speed,
-	// the weapon and armour each NPC wears.
+	// the weapon and armour each NPC wears, the human rig (one Spine skeleton file, starting in its base skin) of the player and those NPCs.
 	static void HoldPrefabValues()
 	{
 		CameraManager camera = Resources.Load<GameObject>("PlayerKit").GetComponentInChildren<CameraManager>(true);
 		camera.fov = 5f;
 		camera.speed = 5f;
+		SkeletonDataAsset rig = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+		rig.skeletonJSON = new TextAsset(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Spine", "Player.json")));
+		HoldRig(Resources.Load<GameObject>("Player"), rig);
 		foreach (string npc in new[] { "Donate", "EquipUpgrade", "Language", "MonsterLib", "MultiPlay", "RentPet", "Talent" })
 		{
 			ActiveObject_PlayerSkin skin = Resources.Load<GameObject>("AcitveObject/ActiveObject_" + npc).GetComponentInChildren<ActiveObject_PlayerSkin>(true);
 			skin.wpnId = 1018001;
 			skin.armorId = 1018003;
+			HoldRig(Resources.Load<GameObject>("AcitveObject/ActiveObject_" + npc), rig);
 		}
+	}
+
+	static void HoldRig(GameObject prefab, SkeletonDataAsset rig)
+	{
+		SkeletonAnimation model = prefab.GetComponentInChildren<SkeletonAnimation>(true);
+		model.skeletonDataAsset = rig;
+		model.initialSkinName = "base";
 	}
 
 	// What the UI scene holds beyond single references: the slots and stars of the input panel, its keys (the pick key hidden), the active hint's name in its panel.

@@ -69,6 +69,11 @@ namespace Spine
 			if (entry != null) { entry.startFrame = UnityEngine.Time.frameCount; entry.OnStart(); Start?.Invoke(entry); }
 		}
 
+		public TrackEntry GetCurrent(int trackIndex)
+		{
+			return trackIndex < tracks.Count ? tracks.Items[trackIndex] : null;
+		}
+
 		public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
 		{
 			TrackEntry entry = NewEntry(trackIndex, animationName, loop);

@@ -1,7 +1,8 @@
-// Stand-in for the Spine runtime's skeleton data (a renderer, not rebuilt): skins, slots and attachments as plain data the game fills and reads; no files are loaded; written for this project.
+// Stand-in for the Spine runtime's skeleton data (a renderer, not rebuilt): skins, slots and attachments as plain data the game fills and reads, read from the slots and skins of a Spine JSON file; written for this project.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text.Json;
 
 namespace Spine
 {
@@ -23,7 +24,13 @@ namespace Spine
 	public abstract class Attachment
 	{
 		public string Name { get; }
+		protected Attachment(string name) { Name = name ?? throw new ArgumentNullException("name"); }
 		public override string ToString() { return Name; }
+	}
+
+	public class RegionAttachment : Attachment
+	{
+		public RegionAttachment(string name) : base(name) { }
 	}
 
 	public class Skin
@@ -78,6 +85,12 @@ namespace Spine
 		public string name;
 		public string attachmentName;
 		public float R = 1, G = 1, B = 1, A = 1;
+
+		public SlotData(int index, string name)
+		{
+			this.index = index;
+			this.name = name ?? throw new ArgumentNullException("name");
+		}
 
 		public string AttachmentName { get { return attachmentName; } set { attachmentName = value; } }
 	}
@@ -181,6 +194,47 @@ namespace Spine
 			Attachment a = skin == null ? null : skin.GetAttachment(slotIndex, attachmentName);
 			if (a == null && data.DefaultSkin != null) a = data.DefaultSkin.GetAttachment(slotIndex, attachmentName);
 			return a;
+		}
+	}
+
+	// Reads what the stand-in keeps of a Spine JSON skeleton file (3.6 form): the slots (name, setup attachment)
+	// and the skins (skin -> slot -> attachment key -> map, whose "name" defaults to the key). Colours, bones, meshes and animations are not kept.
+	internal static class SkeletonJson
+	{
+		internal static SkeletonData ReadSkeletonData(string json)
+		{
+			SkeletonData data = new SkeletonData();
+			using (JsonDocument doc = JsonDocument.Parse(json))
+			{
+				JsonElement root = doc.RootElement, list;
+				if (root.TryGetProperty("slots", out list))
+					foreach (JsonElement map in list.EnumerateArray())
+					{
+						SlotData slot = new SlotData(data.Slots.Count, map.GetProperty("name").GetString());
+						slot.attachmentName = GetString(map, "attachment", null);
+						data.Slots.Add(slot);
+					}
+				if (root.TryGetProperty("skins", out list))
+					foreach (JsonProperty skinMap in list.EnumerateObject())
+					{
+						Skin skin = skinMap.Name == "default" ? data.DefaultSkin : new Skin(skinMap.Name);
+						foreach (JsonProperty slotMap in skinMap.Value.EnumerateObject())
+						{
+							int slotIndex = -1;
+							foreach (SlotData slot in data.Slots) if (slot.name == slotMap.Name) slotIndex = slot.index;
+							if (slotIndex < 0) throw new Exception("Slot not found: " + slotMap.Name);
+							foreach (JsonProperty entry in slotMap.Value.EnumerateObject())
+								skin.Attachments[new Skin.AttachmentKeyTuple(slotIndex, entry.Name)] = new RegionAttachment(GetString(entry.Value, "name", entry.Name));
+						}
+						if (skin != data.DefaultSkin) data.Skins.Add(skin);
+					}
+			}
+			return data;
+		}
+
+		static string GetString(JsonElement map, string name, string defaultValue)
+		{
+			return map.TryGetProperty(name, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
 		}
 	}
 }

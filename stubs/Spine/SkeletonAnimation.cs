@@ -13,14 +13,16 @@ namespace Spine.Unity
 	public class SkeletonDataAsset : ScriptableObject
 	{
 		public AtlasAsset[] atlasAssets = new AtlasAsset[0];
+		public TextAsset skeletonJSON;
 		SkeletonData skeletonData;
 
 		public void Clear() { skeletonData = null; }
 
-		// Spine reads the skeleton file here; the stand-in has none and starts from empty data (with its default skin).
+		// Spine reads the skeleton file here, again after a Clear; without one the stand-in starts from empty data (with its default skin).
 		public SkeletonData GetSkeletonData(bool quiet)
 		{
-			if (skeletonData == null) skeletonData = new SkeletonData();
+			if (skeletonData == null)
+				skeletonData = skeletonJSON == null || string.IsNullOrEmpty(skeletonJSON.text) ? new SkeletonData() : SkeletonJson.ReadSkeletonData(skeletonJSON.text);
 			return skeletonData;
 		}
 	}
