@@ -90,7 +90,6 @@ public class SetSkin : MonoBehaviour
                 this.RemoveAllAttachmentForSlotId(i);
                 if (!isShowEarForHair || !isShowEarForArmor)
                 {
-                    slot.Data.AttachmentName = string.Empty;
                     slot.attachment = null;
                 }
                 else
@@ -123,7 +122,6 @@ public class SetSkin : MonoBehaviour
                 }
                 else
                 {
-                    slot.Data.AttachmentName = string.Empty;
                     slot.attachment = null;
                 }
             }
@@ -144,7 +142,6 @@ public class SetSkin : MonoBehaviour
                 }
                 else
                 {
-                    slot.Data.AttachmentName = string.Empty;
                     slot.attachment = null;
                 }
             }
