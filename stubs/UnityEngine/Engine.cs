@@ -53,6 +53,7 @@ namespace UnityEngine
 				foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_Started && mb.m_EnabledCalled) Call(mb, "Update");
 				s_Phase = Phase.Coroutines;
 				foreach (var c in s_Coroutines.ToArray()) if (!c.m_Done && Ready(c)) Advance(c);
+				Animator.UpdateAll(Time.s_DeltaTime);
 				s_Phase = Phase.LateUpdate;
 				foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed && mb.m_Started && mb.m_EnabledCalled) Call(mb, "LateUpdate");
 				s_Phase = Phase.Scenes;

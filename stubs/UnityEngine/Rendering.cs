@@ -1,4 +1,5 @@
-// Stand-in for Unity's Camera, renderers, ParticleSystem, Animator, TextMesh and AudioSource components, written for this project (not Unity's code).
+// Stand-in for Unity's Camera, renderers, ParticleSystem, Animator (with its clips and events), TextMesh and AudioSource components, written for this project (not Unity's code).
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -51,9 +52,62 @@ namespace UnityEngine
 		public void Clear() { }
 	}
 
+	// Plays the controller's clip named after the state, once; after the frame's Updates it advances by the scaled delta time
+	// and calls each event's function the clip passes on the scripts of the animator's object, as Unity's animation events do.
 	public sealed class Animator : Behaviour
 	{
-		public void Play(string stateName, int layer, float normalizedTime) { }
+		static readonly List<Animator> s_Live = new List<Animator>();
+		[SerializeField] RuntimeAnimatorController m_Controller;
+		AnimationClip m_Clip;
+		float m_Time;
+		bool m_Started;
+		internal override void OnAttached() { if (!m_GameObject.m_IsAsset) s_Live.Add(this); }
+		public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
+
+		public void Play(string stateName, int layer, float normalizedTime)
+		{
+			m_Clip = m_Controller == null ? null : System.Array.Find(m_Controller.animationClips, c => c.name == stateName);
+			if (m_Clip == null) { Debug.LogWarning("Animator.GotoState: State could not be found: " + stateName); return; }
+			m_Time = normalizedTime * m_Clip.length;
+			m_Started = false;
+		}
+		internal static void UpdateAll(float deltaTime)
+		{
+			s_Live.RemoveAll(a => a.m_Destroyed);
+			foreach (var a in s_Live.ToArray()) if (a.m_Clip != null && a.isActiveAndEnabled) a.Advance(deltaTime);
+		}
+		void Advance(float deltaTime)
+		{
+			AnimationClip clip = m_Clip;
+			float from = m_Time, to = Mathf.Min(m_Time + deltaTime, clip.length);
+			bool first = !m_Started;
+			m_Time = to;
+			m_Started = true;
+			if (to >= clip.length) m_Clip = null;
+			foreach (var e in clip.events)
+				if ((e.time > from || (first && e.time >= from)) && e.time <= to)
+					foreach (var c in m_GameObject.m_Components.ToArray()) if (c is MonoBehaviour mb && !mb.m_Destroyed) Engine.Call(mb, e.functionName);
+		}
+	}
+	public class RuntimeAnimatorController : Object
+	{
+		[SerializeField] AnimationClip[] m_Clips = new AnimationClip[0];
+		// Unity's is read-only (built by the editor); here the host sets it.
+		public AnimationClip[] animationClips { get => m_Clips; set => m_Clips = value ?? new AnimationClip[0]; }
+	}
+	// A clip as the animator plays it: its length and events (its curves are art, not carried).
+	public sealed class AnimationClip : Object
+	{
+		[SerializeField] float m_Length;
+		[SerializeField] AnimationEvent[] m_Events = new AnimationEvent[0];
+		public float length { get => m_Length; set => m_Length = value; }
+		public AnimationEvent[] events { get => m_Events; set => m_Events = value ?? new AnimationEvent[0]; }
+	}
+	[System.Serializable]
+	public sealed class AnimationEvent
+	{
+		public float time;
+		public string functionName;
 	}
 
 	[RequireComponent(typeof(MeshRenderer))]
