@@ -41,12 +41,12 @@ public class UI_CombatField : MonoBehaviour {
 
     void Awake() {
         for (int i = 0; i < 10; i++) {
-            dmgTxtList.Add(GetDamageGO());
-            critdmgTxtList.Add(GetCritDamageGO());
-            goldTxtList.Add(GetGoldTxtGO());
-            soulTxtList.Add(GetSoulTxtGO());
-            resistTxtList.Add(GetResistTxtGO());
-            lootTxtList.Add(GetLootTxtGO());
+            GetDamageGO();
+            GetCritDamageGO();
+            GetGoldTxtGO();
+            GetSoulTxtGO();
+            GetResistTxtGO();
+            GetLootTxtGO();
         }
         for (int i = 0; i < 10; i++) {
             OnRecycleDamageTxt(dmgTxtList[i]);
