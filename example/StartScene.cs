@@ -62,13 +62,15 @@ public static class StartScene
 		}
 	}
 
-	// Values the prefabs hold that the plain prefab files cannot: the combat camera's view size and follow speed,
-	// the weapon and armour each NPC wears, the human rig (one Spine skeleton file, starting in its base skin) of the player and those NPCs.
+	// Values the prefabs hold that the plain prefab files cannot: the combat camera's view size and follow speed and its
+	// main camera tag (a level's Camera.main: the floating texts are placed through it), the weapon and armour each NPC wears,
+	// the human rig (one Spine skeleton file, starting in its base skin) of the player and those NPCs.
 	static void HoldPrefabValues()
 	{
 		CameraManager camera = Resources.Load<GameObject>("PlayerKit").GetComponentInChildren<CameraManager>(true);
 		camera.fov = 5f;
 		camera.speed = 5f;
+		camera.combatCamera.tag = "MainCamera";
 		SkeletonDataAsset rig = ScriptableObject.CreateInstance<SkeletonDataAsset>();
 		rig.skeletonJSON = new TextAsset(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Spine", "Player.json")));
 		HoldRig(Resources.Load<GameObject>("Player"), rig);
@@ -105,6 +107,13 @@ public static class StartScene
 		}
 		input.tutorial_move_attack.SetActive(false);
 		ui.combatfieldPanel.resourceGatherPrefabPath = "UI/ResourceGather";
+		// the floating texts pop for a second, then their animation calls them back to be recycled.
+		UI_CombatField hud = ui.combatfieldPanel;
+		foreach (UI_DamageTxt txt in new[] { hud.dmgTxtPrefab, hud.critdmgTxtPrefab, hud.goldTxtPrefab, hud.soulTxtPrefab, hud.resistTxtPrefab })
+		{
+			txt.aniController = PopAnimator(txt);
+		}
+		hud.lootTxtPrefab.aniController = PopAnimator(hud.lootTxtPrefab);
 		Child(ui.combatfieldPanel.transform, "playerGroupRoot");
 		Child(ui.combatfieldPanel.transform, "bossGroupRoot");
 
@@ -126,6 +135,19 @@ public static class StartScene
 		pause.logTextPrefab.transform.SetParent(Child(pause.logPanel.transform, "Content"), false);
 		pause.logTextPrefab.AddComponent<Image>();
 		Child(pause.logTextPrefab.transform, "Text").gameObject.AddComponent<Text>();
+	}
+
+	static Animator PopAnimator(Component txt)
+	{
+		Animator animator = txt.gameObject.AddComponent<Animator>();
+		animator.runtimeAnimatorController = new RuntimeAnimatorController();
+		animator.runtimeAnimatorController.animationClips = System.Array.ConvertAll(new[] { "Normal", "Element_Left", "Element_Right" }, pop => new AnimationClip
+		{
+			name = "UI_DamageTxt_Pop_" + pop,
+			length = 1f,
+			events = new[] { new AnimationEvent { time = 1f, functionName = "OnAniCallback_RecycleSelf" } },
+		});
+		return animator;
 	}
 
 	static Transform Child(Transform parent, string name)
