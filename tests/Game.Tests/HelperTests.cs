@@ -57,6 +57,17 @@ public class HelperTests : GameTest
 		Engine.Step();
 		Assert.False(txt.gameObject.activeSelf, "the text was not recycled after its animation");
 		Assert.Empty(Hud.dmgTxtRoot.GetComponentsInChildren<UI_DamageTxt>());
+
+		// loot spills an entry a frame (gold x2, then the bow as equipment), then its helper goes
+		System.Collections.Generic.List<ActiveObject_Base> objs = CombatFieldInfo.instance.curZone.activeObjectList;
+		int count = objs.Count;
+		CombatFieldUtils.SpawnLootsAtPos(new System.Collections.Generic.List<Vector2> { new Vector2(1012001, 2), new Vector2(1018002, 0) }, new Vector2(10, 5));
+		Engine.Step();
+		Assert.Equal(count + 2, objs.Count);
+		Engine.Step();
+		Assert.Equal(count + 3, objs.Count);
+		Assert.IsType<LootItem_Equipment>(objs.Last());
+		Assert.Empty(Object.FindObjectsOfType<SpawnLootHelper>());
 	}
 
 	[Fact]
