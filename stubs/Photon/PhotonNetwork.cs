@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN's PhotonNetwork and PhotonPlayer (a game server, not rebuilt): one offline room whose master client is the local player (ID 1); written for this project.
+// Stand-in for Photon PUN's PhotonNetwork and PhotonPlayer (a game server, not rebuilt): one offline room whose master client is the local player (ID 1) until it hands the role on; written for this project.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -37,7 +37,8 @@ public static class PhotonNetwork
 	public static bool offlineMode = true;
 
 	public static PhotonPlayer player { get { return players[0]; } }
-	public static bool isMasterClient { get { return true; } }
+	public static PhotonPlayer masterClient { get; private set; } = players[0];
+	public static bool isMasterClient { get { return masterClient == player; } }
 	public static PhotonPlayer[] playerList { get { return players.ToArray(); } }
 	public static ClientState connectionStateDetailed { get { return ClientState.Joined; } }
 
@@ -49,6 +50,22 @@ public static class PhotonNetwork
 		PhotonPlayer joined = new PhotonPlayer(false, id + 1, nickName);
 		players.Add(joined);
 		return joined;
+	}
+
+	// As in PUN: only the master client hands the role to another player of the room.
+	public static bool SetMasterClient(PhotonPlayer masterClientPlayer)
+	{
+		if (!isMasterClient || !players.Contains(masterClientPlayer)) return false;
+		masterClient = masterClientPlayer;
+		return true;
+	}
+
+	// A new process: the room holds only the local player again, its master (the engine's reset calls this).
+	internal static void Reset()
+	{
+		players.Clear();
+		players.Add(new PhotonPlayer(true, 1, ""));
+		masterClient = players[0];
 	}
 
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group)

@@ -62,6 +62,7 @@ public class PhotonView : Photon.MonoBehaviour
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
 		if (target == PhotonTargets.Others) return; // no remote peers
+		if (target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient) return; // the master is a remote peer
 		Execute(methodName, parameters);
 	}
 

@@ -89,6 +89,7 @@ namespace UnityEngine
 			Input.Reset();
 			Time.Reset();
 			Application.ClearHandlers();
+			global::PhotonNetwork.Reset();
 		}
 
 		// Builds an object as a loaded scene would hold it: inactive, components added, serialized references filled, then activated.
