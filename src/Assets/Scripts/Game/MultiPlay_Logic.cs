@@ -36,6 +36,7 @@ public class MultiPlay_Logic : Photon.MonoBehaviour {
     public void OnAllPlayerLoadedMap(){
         GameStarter.instance.OnAllPlayerLoadedLevel();
         leaveZoneDic.Clear();
+        loadedCount = 0;
     }
 
     Dictionary<int,int> leaveZoneDic = new Dictionary<int, int>();
