@@ -46,6 +46,7 @@ public class HelperTests : GameTest
 		Assert.Equal(new Vector3(20 - 8.889f, 5, -10), Camera.position, new Vec3Near());
 
 		player.transform.position = new Vector3(2, 5, 5);
+		player.roleAttr.crit.current = 0; // a plain hit
 		Hud.inputPanel.BTNCallback_OnKeyDown("ACTION_ATTACK");
 		UI_DamageTxt txt = Hud.dmgTxtRoot.GetComponentsInChildren<UI_DamageTxt>().Single();
 		Assert.Equal("" + Mathf.FloorToInt(player.atk), txt.dmgStr.text);
