@@ -90,7 +90,7 @@ public static class StartScene
 		model.initialSkinName = "base";
 	}
 
-	// What the UI scene holds beyond single references: the slots and stars of the input panel, its keys (the pick key hidden), the active hint's name in its panel.
+	// What the UI scene holds beyond single references: the slots and stars of the input panel, its keys (the actions they send, the pick key hidden), the active hint's name in its panel.
 	static void HoldPanelContents(UIManager ui)
 	{
 		UI_Controller_Input input = ui.combatfieldPanel.inputPanel;
@@ -100,6 +100,10 @@ public static class StartScene
 		Engine.AddSceneComponent<UI_Controller_Input_Key>(input.hpBottleGameobject);
 		Engine.AddSceneComponent<UI_Controller_Input_Key>(input.pickBTN).keyValue = CombatField_Zones.PICK_ORDER;
 		input.pickBTN.SetActive(false);
+		input.mainBTNKey.keyValue = "ACTION_ATTACK";
+		input.action2BTNKey.keyValue = "ACTION_SKILL";
+		Engine.AddSceneComponent<Image>(input.mainBTNKey.gameObject);
+		Engine.AddSceneComponent<Image>(input.action2BTNKey.gameObject);
 		input.activeObjName.transform.SetParent(input.activeObjectPanel.transform, false);
 		foreach (string hint in new[] { "move", "attack" })
 		{

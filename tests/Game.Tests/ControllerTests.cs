@@ -69,10 +69,34 @@ public class ControllerTests : GameTest
 		Assert.True(player.roleStateMachine.IsInState(player.roleStateMachine.idleState));
 
 		float hp = skeleton.roleAttr.curHP;
-		Controls.BTNCallback_OnKeyDown("ACTION_ATTACK");
-		Controls.BTNCallback_OnKeyUp("ACTION_ATTACK");
+		Controls.mainBTNKey.OnPointerDown(touch);
+		Controls.mainBTNKey.OnPointerUp(touch);
 		Assert.IsType<State_Action>(player.roleStateMachine.CurrentState);
 		Assert.True(skeleton.roleAttr.curHP < hp, "the strike did not land");
+	}
+
+	[Fact]
+	public void ActionKeysFollowTheWeaponsSkillsAndFillAsTheirCooldownRuns()
+	{
+		StartRun();
+		UI_Controller_Input_Key attack = Controls.mainBTNKey, skill = Controls.action2BTNKey;
+		Assert.Same(UIUtils.GetSkillIconSprite("skill_slash"), attack.cooldownImage.sprite); // the sword's
+		Assert.NotSame(UIUtils.GetSkillIconSprite("skill_arrow"), skill.cooldownImage.sprite);
+		Engine.Step();
+		Assert.Equal(1f, attack.cooldownImage.fillAmount);
+		attack.OnPointerDown(Touch(0, 0));
+		Engine.Step();
+		Assert.InRange(attack.cooldownImage.fillAmount, 0f, 0.2f);
+		Engine.Step(15); // the slash's 0.5 s
+		Assert.Equal(1f, attack.cooldownImage.fillAmount);
+
+		// a bow: its shot goes to the second key, the first sends nothing it holds
+		player.photonView.RPC("OnEquipWpnNetwork", PhotonTargets.All, 1018002, "", 0f);
+		Assert.Null(attack.cooldownImage.sprite);
+		Assert.Same(UIUtils.GetSkillIconSprite("skill_arrow"), skill.cooldownImage.sprite);
+		Assert.True(Engine.StepUntil(() => player.roleStateMachine.IsInState(player.roleStateMachine.idleState), 100));
+		skill.OnPointerDown(Touch(0, 0));
+		Assert.Equal("ACTION_SKILL", ((State_Action)player.roleStateMachine.CurrentState).actionName);
 	}
 
 	[Fact]

@@ -117,6 +117,11 @@ public class CombatRole : Photon.MonoBehaviour
         roleStateMachine.AddAction(skillData.actionName, (string[])skillData.skillAnimList.Clone(), lastSkillTime, skillData.isIgnoreCanBreak,
             skillData.skillMP, skillData.skillRage, skillData.skillCooldown, true, skillData.skillId.ToString());
         aiManager.AddNewSkillAIItem(skillData);
+        UI_Controller_Input_Key key = GetInputKey(skillData.actionName);
+        if (key != null)
+        {
+            key.UpdateInputKeyForAction(this, skillData);
+        }
     }
 
     public void RemoveSkill(int skillId)
@@ -124,6 +129,29 @@ public class CombatRole : Photon.MonoBehaviour
         StaticData_SkillItem skillData = StaticDataManager.skillLib.GetSkillById(skillId);
         roleStateMachine.RemoveAction(skillData.actionName);
         aiManager.RemoveSkillAIItem(skillId);
+        UI_Controller_Input_Key key = GetInputKey(skillData.actionName);
+        if (key != null)
+        {
+            key.DisposeInputKey(true);
+        }
+    }
+
+    //the main player's on-screen key that sends this action (the key's value is the action's name).
+    protected UI_Controller_Input_Key GetInputKey(string actionName)
+    {
+        if (this != CombatFieldInfo.instance.mainPlayer)
+        {
+            return null;
+        }
+        UI_Controller_Input input = UIManager.instance.combatfieldPanel.inputPanel;
+        foreach (UI_Controller_Input_Key key in new[] { input.mainBTNKey, input.action2BTNKey, input.action3BTNKey, input.moveActionBTNKey })
+        {
+            if (key.keyValue == actionName)
+            {
+                return key;
+            }
+        }
+        return null;
     }
 
     //the area a skill reaches from this role, as the AI measures it.

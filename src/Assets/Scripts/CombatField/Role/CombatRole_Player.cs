@@ -61,6 +61,22 @@ public class CombatRole_Player : CombatRole
         base.InitRole(rId, aId, atId, team, mId);
     }
 
+    //the keys of the actions show how far their cooldown has run.
+    protected override void Update()
+    {
+        base.Update();
+        for (int i = 0; roleStateMachine != null && i < roleStateMachine.actionStates.Count; i++)
+        {
+            State_Action action = roleStateMachine.actionStates[i];
+            UI_Controller_Input_Key key = GetInputKey(action.actionName);
+            if (key != null)
+            {
+                float cooldown = action.cooldown * (100f + roleAttr.cooldown.current) / 100f;
+                key.OnUpdateCooldown(cooldown > 0 ? Mathf.Clamp01((Time.time - action.lastSkillTime) / cooldown) : 1f);
+            }
+        }
+    }
+
     public void SetPlayerData(float speed, string name)
     {
         roleMovement.speed = speed;
