@@ -76,10 +76,11 @@ public static class StartScene
 		HoldRig(Resources.Load<GameObject>("Player"), rig);
 		foreach (string npc in new[] { "Donate", "EquipUpgrade", "Language", "MonsterLib", "MultiPlay", "RentPet", "Talent" })
 		{
-			ActiveObject_PlayerSkin skin = Resources.Load<GameObject>("AcitveObject/ActiveObject_" + npc).GetComponentInChildren<ActiveObject_PlayerSkin>(true);
+			GameObject prefab = Resources.Load<GameObject>("AcitveObject/ActiveObject_" + npc);
+			ActiveObject_PlayerSkin skin = prefab.GetComponentInChildren<ActiveObject_PlayerSkin>(true);
 			skin.wpnId = 1018001;
 			skin.armorId = 1018003;
-			HoldRig(Resources.Load<GameObject>("AcitveObject/ActiveObject_" + npc), rig);
+			HoldRig(prefab, rig);
 		}
 	}
 
