@@ -12,7 +12,7 @@ public class RunTests : GameTest
 	CombatFieldInfo Field { get { return CombatFieldInfo.instance; } }
 
 	// the title, then each loaded scene holds a zone with as many exits as its scene row says (one in the main home)
-	void BootWithZones()
+	void BootWithZones(System.Action<CombatField_Zones> fill = null)
 	{
 		BootToTitle();
 		SceneManager.sceneLoaded += (scene, mode) =>
@@ -24,6 +24,7 @@ public class RunTests : GameTest
 			{
 				ZoneBuilder.AddLeave(zone, new Vector2(19, 3 + 4 * i), i + 1);
 			}
+			if (fill != null && data != null) fill(zone);
 		};
 	}
 
@@ -162,5 +163,23 @@ public class RunTests : GameTest
 		Assert.Equal(levels, GameStarter.instance.levelList);
 		Assert.Equal(2, GameStarter.instance.curlevelIdx);
 		Assert.Equal(StaticDataManager.sceneLib.GetSceneDataById(levels[1]).scenePath, "Scenes/" + Assert.Single(loaded, n => !n.Contains("Treasure")));
+	}
+
+	[Fact]
+	public void ALevelHoldingAnEnemyIsEnteredAtItsEntranceThoughItsExitIsWhereThePlayerLeft()
+	{
+		List<string> errors = new List<string>();
+		BootWithZones(zone => ZoneBuilder.AddEnemy(zone, 2001, 2000001, new Vector2(10, 5)).isAiWorking = false);
+		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) errors.Add(text); };
+		Start();
+		Walk(Exit(CombatField_ZoneItem_Leave.ENUM_LeaveType.E_NextLevel));
+
+		Assert.Equal(StaticDataManager.sceneLib.GetSceneDataById(GameStarter.instance.levelList[0]).scenePath, "Scenes/" + Field.curZone.name);
+		Assert.Equal(new Vector2(2, 5), Field.mainPlayer.positionV2);
+		Assert.Single(Field.curZone.roleList, r => r.roleId == 2001);
+		Engine.Step(10);
+		Assert.True(Field.isActive);
+		Assert.Equal(1, GameStarter.instance.curlevelIdx);
+		Assert.Empty(errors);
 	}
 }

@@ -22,7 +22,7 @@ public class CombatField_ZoneItem_Leave : MonoBehaviour {
 
 	void Update(){
 		CombatRole_Player player = CombatFieldInfo.instance.mainPlayer;
-		if (CombatFieldInfo.instance.curZone != zone || player == null) {
+		if (CombatFieldInfo.instance.curZone != zone || !CombatFieldInfo.instance.isActive || player == null) {
 			return;
 		}
 		Dest.Math.Box2 box = MathLibUtils.CreateBox2 (transform);
