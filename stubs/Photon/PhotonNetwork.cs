@@ -34,7 +34,20 @@ public static class PhotonNetwork
 {
 	static readonly List<PhotonPlayer> players = new List<PhotonPlayer> { new PhotonPlayer(true, 1, "") };
 
-	public static bool offlineMode = true;
+	static bool offline = true;
+
+	// As in PUN: going offline leaves the room; the offline room holds only the local player, its master.
+	public static bool offlineMode
+	{
+		get { return offline; }
+		set
+		{
+			offline = value;
+			if (!value) return;
+			players.RemoveAll(p => !p.IsLocal);
+			masterClient = player;
+		}
+	}
 
 	public static PhotonPlayer player { get { return players[0]; } }
 	public static PhotonPlayer masterClient { get; private set; } = players[0];
@@ -63,6 +76,7 @@ public static class PhotonNetwork
 	// A new process: the room holds only the local player again, its master (the engine's reset calls this).
 	internal static void Reset()
 	{
+		offline = true;
 		players.Clear();
 		players.Add(new PhotonPlayer(true, 1, ""));
 		masterClient = players[0];

@@ -27,7 +27,19 @@ public class MultiPlayTests : GameTest
 			{
 				ZoneBuilder.AddLeave(zone, new Vector2(19, 3 + 4 * i), i + 1);
 			}
+			if (data == null) ZoneBuilder.AddActiveObject(zone, "AcitveObject/ActiveObject_MultiPlay", new Vector2(8, 5));
 		};
+	}
+
+	// a single-player start from the title into the main home, then the pick key at the multiplayer NPC
+	void OpenTheRoomAtTheNpc()
+	{
+		UIManager.instance.titlePanel.BTNCallback_OnStartGame();
+		AssertEntered("MainHome");
+		ActiveObject_MultiPlay npc = Field.curZone.activeObjectList.OfType<ActiveObject_MultiPlay>().Single();
+		Field.mainPlayer.transform.position = npc.transform.position;
+		Engine.Step();
+		UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyDown(CombatField_Zones.PICK_ORDER);
 	}
 
 	// what the guest's client sends to the master
@@ -197,5 +209,50 @@ public class MultiPlayTests : GameTest
 		Assert.Equal(new object[] { 1018002, "[ATTR:E_Crit:3]", 2f }, new object[] { bow.itemData.itemId, bow.enchant, bow.lastSkillTime });
 		GuestSends("OnSpawnLootEquipment", 1, new Vector3(10, 5, 5), "", 0f); // no such loot
 		Assert.Single(Field.curZone.activeObjectList.OfType<LootItem_Equipment>());
+	}
+
+	[Fact]
+	public void TheMultiPlayNpcShowsTheRoomOnlineAndItsCloseGoesBackOffline()
+	{
+		BootWithZones();
+		PhotonNetwork.player.NickName = "Host";
+		OpenTheRoomAtTheNpc();
+		Assert.True(Panel.gameObject.activeSelf && Panel.multiPlay_room.gameObject.activeSelf);
+		Assert.False(UIManager.instance.combatfieldPanel.gameObject.activeSelf);
+		Assert.Equal(new[] { "Host", "EMPTY" }, new[] { Panel.multiPlay_room.player1Name.text, Panel.multiPlay_room.player2Name.text });
+		Assert.False(PhotonNetwork.offlineMode);
+		UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyDown("ACTION_ATTACK"); // input is off
+		Assert.False(Field.mainPlayer.roleStateMachine.CurrentState is State_Action);
+
+		PhotonNetwork.JoinTestPlayer("Guest");
+		Panel.BTNCallback_OnClose();
+		Assert.True(UIManager.instance.combatfieldPanel.gameObject.activeSelf);
+		Assert.False(Panel.gameObject.activeSelf);
+		UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyDown("ACTION_ATTACK");
+		Assert.True(Field.mainPlayer.roleStateMachine.CurrentState is State_Action);
+		Assert.True(PhotonNetwork.offlineMode);
+		Assert.Single(PhotonNetwork.playerList);
+	}
+
+	[Fact]
+	public void ARunForTwoIsNotSavedAndASinglePlayerStartAfterItEntersTheMainHome()
+	{
+		BootWithZones();
+		OpenTheRoomAtTheNpc();
+		PhotonNetwork.JoinTestPlayer("Guest");
+		Panel.ShowMultiPlay_Room();
+		Panel.multiPlay_room.BTNCallback_StartMultiPlay();
+		AssertWaitsAfterLoading("MainHome");
+		GuestSends("Master_OnLoadedMap", "MainHome");
+		AssertEntered("MainHome");
+		StandAndStay(Exit(1).transform.position);
+		GuestSends("Master_OnPlayerMoveIntoLeaveZone", 1);
+		AssertWaitsAfterLoading(StaticDataManager.sceneLib.GetSceneDataById(GameStarter.instance.levelList[0]).scenePath.Substring("Scenes/".Length));
+		Assert.False(File.Exists(SavePath));
+
+		UIManager.instance.pasuePanel.BTNCallback_Exit();
+		UIManager.instance.titlePanel.BTNCallback_OnStartGame();
+		AssertEntered("MainHome");
+		Assert.Single(PhotonNetwork.playerList);
 	}
 }

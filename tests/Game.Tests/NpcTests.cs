@@ -74,7 +74,7 @@ public class NpcTests : GameTest
 	}
 
 	[Fact]
-	public void AnotherRoleOpensNothingAndTheMultiPlayNpcOnlyTalks()
+	public void AnotherRoleOpensNothing()
 	{
 		StartHome(1000);
 		CombatRole other = CombatFieldUtils.CreateCombatRole(2001, 2000001, 2001, 1, new Vector2(4, 5), ENUM_TeamType.E_Ally, new Vector2[0]);
@@ -85,9 +85,6 @@ public class NpcTests : GameTest
 		Assert.True(UIManager.instance.combatfieldPanel.gameObject.activeSelf);
 		Assert.Null(Bubble());
 		Assert.True(InputEnabled());
-
-		Activate<ActiveObject_MultiPlay>();
-		AssertClosed(UIManager.instance.multiPlayPanel);
 	}
 
 	[Fact]

@@ -13,7 +13,9 @@ public class ActiveObject_MultiPlay : ActiveObject_Base {
 	{
 		base.OnRoleActive (role);
 		if (role == CombatFieldInfo.instance.mainPlayer) {
-
+			PlayerInput.DisableInput ();
+			UIManager.instance.ShowUI_MultiPlay ();
+			UIManager.instance.multiPlayPanel.ShowMultiPlay_Room ();
 		}
 	}
 

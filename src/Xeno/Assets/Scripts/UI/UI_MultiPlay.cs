@@ -10,12 +10,18 @@ public class UI_MultiPlay : MonoBehaviour {
 	}
 
 	public void ShowMultiPlay_Room(){
+		PhotonNetwork.offlineMode = false;
 		multiPlay_status.gameObject.SetActive(false);
 		multiPlay_room.gameObject.SetActive(true);
 		
 		multiPlay_room.ShowRoomInfo();
 	}
-	
-	
+
+	public void BTNCallback_OnClose(){
+		PhotonNetwork.offlineMode = true;
+		UIManager.instance.ShowUI_CombatField();
+		PlayerInput.EnableInput();
+		SoundCue.PlayPrefabAndDestroy("SFX/SFX_UI_General_Close");
+	}
 
 }
