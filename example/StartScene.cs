@@ -98,7 +98,7 @@ public static class StartScene
 		input.item01IconList = Slots(input.transform, "Item01_", 4);
 		input.item02IconList = Slots(input.transform, "Item02_", 4);
 		input.starList.AddRange(Slots(input.starGO.transform, "Star", 3, 1));
-		Engine.AddSceneComponent<UI_Controller_Input_Key>(input.hpBottleGameobject);
+		Engine.AddSceneComponent<UI_Controller_Input_Key>(input.hpBottleGameobject).keyValue = PlayerInput.HPBOTTLE_ORDER;
 		Engine.AddSceneComponent<UI_Controller_Input_Key>(input.pickBTN).keyValue = CombatField_Zones.PICK_ORDER;
 		input.pickBTN.SetActive(false);
 		input.mainBTNKey.keyValue = "ACTION_ATTACK";

@@ -259,6 +259,31 @@ public class ControllerTests : GameTest
 	}
 
 	[Fact]
+	public void TheHPBottleKeySpendsABottleToHealAHurtPlayerOnly()
+	{
+		StartRun();
+		UI_Controller_Input_Key bottleKey = Controls.hpBottleGameobject.GetComponent<UI_Controller_Input_Key>();
+		PointerEventData touch = Touch(300, 300);
+		float maxHP = player.roleAttr.curMaxHP;
+		player.OnSetHPBottle(1);
+		bottleKey.OnPointerDown(touch); // full HP: nothing spent
+		bottleKey.OnPointerUp(touch);
+		Assert.Equal("1/3", Controls.hpbottleText.text);
+		Assert.Equal("Sword_Idle", player.modelManager.aniController.state.GetCurrent(0).Animation.Name);
+
+		player.roleAttr.AdjustHP(-40, true);
+		bottleKey.OnPointerDown(touch);
+		bottleKey.OnPointerUp(touch);
+		Assert.Equal("0/3", Controls.hpbottleText.text);
+		Assert.Equal(maxHP - 40 + Config.HPBOTTLE_HEALHP, player.roleAttr.curHP);
+		Assert.Equal("Sword_UseItem", player.modelManager.aniController.state.GetCurrent(0).Animation.Name);
+
+		bottleKey.OnPointerDown(touch); // no bottle left
+		Assert.Equal(maxHP - 40 + Config.HPBOTTLE_HEALHP, player.roleAttr.curHP);
+		Assert.Equal(0, player.curHPBottle);
+	}
+
+	[Fact]
 	public void TestRefKeysPutFireOnTheWaistAndSwapTheWeaponsEffect()
 	{
 		StartRun();

@@ -101,6 +101,9 @@ public class GameStarter : MonoBehaviour{
                     case "BASE_MAXHPBOTTLE":
                         Config.BASE_MAXHPBOTTLE = Fun.GetInt(configData[1]);
                         break;
+                    case "HPBOTTLE_HEALHP":
+                        Config.HPBOTTLE_HEALHP = Fun.GetInt(configData[1]);
+                        break;
                     case "SHOWTREASUREEXITCHANCE":
                         Config.SHOWTREASUREEXITCHANCE = Fun.GetInt(configData[1]);
                         break;

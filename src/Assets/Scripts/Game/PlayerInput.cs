@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class PlayerInput : MonoBehaviour {
 	static bool isInputEnabled = true;
+	public const string HPBOTTLE_ORDER = "ACTION_HPBOTTLE";
 
 	public static void EnableInput(){
 		isInputEnabled = true;
@@ -21,8 +22,22 @@ public class PlayerInput : MonoBehaviour {
 
 	void OnClickActionBTN(string actionOrder, bool isKeyDown){
 		if(isInputEnabled){
+			if(actionOrder == HPBOTTLE_ORDER){
+				if(isKeyDown) UseHPBottle(CombatFieldInfo.instance.mainPlayer);
+				return;
+			}
 			CombatFieldInfo.instance.mainPlayer.roleStateMachine.ExecuteActionState(actionOrder, isKeyDown);
 		}
+	}
+
+	//a bottle heals a hurt player by Config.HPBOTTLE_HEALHP.
+	static void UseHPBottle(CombatRole_Player player){
+		if(player.isDie || player.curHPBottle <= 0 || player.roleAttr.curHP >= player.roleAttr.curMaxHP){
+			return;
+		}
+		player.OnSetHPBottle(player.curHPBottle - 1);
+		player.roleStateMachine.ExecuteAnyAnimActionState("UseItem");
+		player.roleAttr.AdjustHP(Config.HPBOTTLE_HEALHP, true);
 	}
 
 	void OnUpdateMovement(Vector2 moveDir){

@@ -19,6 +19,7 @@ public class Config {
 	public static int STARTCOIN						= 0;
 	public static float PLAYER_MOVESPEED			= 5f;
 	public static int BASE_MAXHPBOTTLE				= 3;
+	public static int HPBOTTLE_HEALHP				= 0;
 	public static int SHOWTREASUREEXITCHANCE		= 0;
 	public static int CHEST_LOOTID_NORMAL_01		= 0;
 	public static int CHEST_LOOTID_NORMAL_02		= 0;
