@@ -196,6 +196,7 @@ public class CombatTests : GameTest
 	{
 		CombatRole_Player player = StartRun();
 		CombatRole skeleton = Role(2001);
+		float fullHP = player.roleAttr.curMaxHP;
 		player.passiveManager.AddPassiveById(3020002, 1, false);
 		for (int i = 0; i < 2; i++)
 		{
@@ -211,6 +212,6 @@ public class CombatTests : GameTest
 
 		UIManager.instance.finishePanel.OnBTNCallback_Restart();
 		Assert.False(player.isDie);
-		Assert.Equal(player.roleAttr.curMaxHP, player.roleAttr.curHP);
+		Assert.Equal(new[] { fullHP, fullHP }, new[] { player.roleAttr.curMaxHP, player.roleAttr.curHP });
 	}
 }

@@ -99,6 +99,24 @@ public class PauseFinishTests : GameTest
 	}
 
 	[Fact]
+	public void AfterExitTheContinuedRunsPlayerTakesHits()
+	{
+		CombatRole_Player player = StartRun();
+		CombatField_Zones home = CombatFieldInfo.instance.curZone;
+		player.transform.position = new Vector3(19, 5, 5);
+		Assert.True(Engine.StepUntil(() => CombatFieldInfo.instance.isActive && CombatFieldInfo.instance.curZone != home, 300), "the level was not entered");
+		Hud.OnBTNCallback_Pause();
+		Pause.BTNCallback_Exit();
+		UIManager.instance.titlePanel.BTNCallback_OnStartGame(); // the saved run goes on
+		Assert.True(Engine.StepUntil(() => CombatFieldInfo.instance.isActive && Hud.gameObject.activeSelf, 3000), "the run did not go on");
+		Assert.Equal(1, GameStarter.instance.curlevelIdx); // the saved level, not the main home
+
+		float hp = player.roleAttr.curHP;
+		player.TakeDamage(-10, DMGResult.Enum_DMG_HitType.E_Hit, DMGResult.ENUM_DMG_Type.E_Melee, Vector2.left, false, true);
+		Assert.Equal(hp - 10, player.roleAttr.curHP);
+	}
+
+	[Fact]
 	public void LogViewsListEachCaughtMessageOnceInItsColour()
 	{
 		StartRun();

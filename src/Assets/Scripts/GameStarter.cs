@@ -381,6 +381,7 @@ public class GameStarter : MonoBehaviour{
         levelLoadingPosList = playerData.levelLoadingPosList;
 
         CombatFieldInfo.instance.mainPlayer.roleStateMachine.ChangeState(CombatFieldInfo.instance.mainPlayer.roleStateMachine.idleState);
+        CombatFieldInfo.instance.mainPlayer.roleStatus.RestoreAllStatus();
 
         if (playerData.isRevived)
         {

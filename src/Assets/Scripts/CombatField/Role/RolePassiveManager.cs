@@ -37,6 +37,7 @@ public class RolePassiveManager
     {
         passiveList.Clear();
         tempPassiveList.Clear();
+        roleOwner.roleAttr.reviveHPPer = 0;
         roleOwner.RecalculateAttr();
     }
 
