@@ -130,6 +130,10 @@ public static class StartScene
 		}
 		passives.passiveUpgradeConfirmPanel.SetActive(false);
 
+		// the talent icons and the donate products are buttons.
+		Engine.AddSceneComponent<Button>(ui.talentPanel.talentIconPrefab.gameObject);
+		Engine.AddSceneComponent<Button>(ui.donatePanel.productItemPrefab.gameObject);
+
 		// the log view: a content area holding the template line, an image with its text.
 		Transform content = Child(ui.logShowPanel.transform, "Content");
 		ui.logTextPrefab.transform.SetParent(content, false);

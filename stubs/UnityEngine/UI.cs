@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI components (Graphic, Image, Text, Toggle and the Shadow effect), written for this project (not Unity's code).
+// Stand-in for Unity's UnityEngine.UI components (Graphic, Image, Text, Toggle, Button and the Shadow effect), written for this project (not Unity's code).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -102,5 +102,13 @@ namespace UnityEngine.UI
 			if (m_IsOn == value) return;
 			m_IsOn = value;
 		}
+	}
+
+	// A click calls onClick's listeners.
+	public class Button : UIBehaviour
+	{
+		[Serializable] public class ButtonClickedEvent : Events.UnityEvent { }
+		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+		public ButtonClickedEvent onClick { get => m_OnClick; }
 	}
 }

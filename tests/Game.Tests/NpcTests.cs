@@ -94,7 +94,9 @@ public class NpcTests : GameTest
 		Activate<ActiveObject_Talent>();
 		UI_TalentPanel panel = UIManager.instance.talentPanel;
 		AssertOpen(panel);
-		panel.OnBTNCallback_SelectTalent(1501);
+		int idx = System.Array.FindIndex(StaticDataManager.talentMapLib.talentMapList, m => m.talentMapId == 1501);
+		panel.talentMapRoot.GetComponentsInChildren<Button>()[idx].onClick.Invoke(); // a click on its icon
+		Assert.StartsWith(StaticDataManager.talentLib.GetTalentById(StaticDataManager.talentMapLib.talentMapList[idx].talentId).talentName, panel.talentNameText.text);
 		panel.OnBTNCallback_LearnTalent();
 		panel.BTNCallback_OnClose();
 		AssertClosed(panel);
@@ -238,7 +240,7 @@ public class NpcTests : GameTest
 		Activate<ActiveObject_Donate>();
 		UI_Donate panel = UIManager.instance.donatePanel;
 		AssertOpen(panel);
-		panel.OnBTNCallback_Buy(0);
+		panel.productItemList[0].GetComponent<Button>().onClick.Invoke();
 		Engine.Step(2);
 		AssertClosed(panel);
 		Assert.Equal("Maybe next time.", Bubble());
@@ -246,7 +248,7 @@ public class NpcTests : GameTest
 
 		Store.AppStore.SetPaidForTest(true);
 		Activate<ActiveObject_Donate>();
-		panel.OnBTNCallback_Buy(0);
+		panel.productItemList[0].GetComponent<Button>().onClick.Invoke();
 		Engine.Step(2);
 		Assert.Equal("Thank you for your support!", Bubble());
 		Assert.Equal(100, player.soul);

@@ -63,6 +63,25 @@ public class PanelTests : GameTest
 	}
 
 	[Fact]
+	public void ThePlayerInfosButtonOpensTheDetailPanelForItsPlayer()
+	{
+		BootToTitle();
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => ZoneBuilder.AddLeave(ZoneBuilder.Build(scene.name, new Rect(0, 0, 20, 10), new Vector2(2, 5)), new Vector2(19, 5), 1);
+		UIManager.instance.titlePanel.BTNCallback_OnStartGame();
+		Assert.True(Engine.StepUntil(() => UIManager.instance.combatfieldPanel.gameObject.activeSelf, 300), "the run did not start");
+		Engine.Step();
+		CombatRole_Player player = CombatFieldInfo.instance.mainPlayer;
+		player.passiveManager.AddPassiveById(3020001, 1, false);
+		UI_PlayerDetailInfoPanel detail = UIManager.instance.combatfieldPanel.playerDetailPanel;
+		Assert.False(detail.gameObject.activeSelf);
+
+		UIManager.instance.combatfieldPanel.playerInfoList[0].OnBTNCallback_ShowPlayerDetail();
+		Assert.True(detail.gameObject.activeSelf);
+		Assert.Equal(new[] { "" + player.roleAttr.curMaxHP, "" + Mathf.FloorToInt(player.atk) }, new[] { detail.hpText.text, detail.atkText.text });
+		Assert.Equal("Fury", Assert.Single(detail.detail_PassiveRoot.GetComponentsInChildren<UI_PlayerInfo_Detail_PassiveItem>()).passiveNameText.text);
+	}
+
+	[Fact]
 	public void UpgradingSpendsTheLevelsMaterialsUpToTheLastLevelOfTheArrays()
 	{
 		StartWithPlayer(0);

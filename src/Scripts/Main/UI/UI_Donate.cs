@@ -17,6 +17,8 @@ public class UI_Donate : MonoBehaviour {
                 Text tItem = Instantiate(productItemPrefab);
                 tItem.transform.SetParent(productItemRoot);
                 tItem.transform.localScale = Vector3.one;
+                int productIdx = i;
+                tItem.GetComponent<Button>().onClick.AddListener(() => OnBTNCallback_Buy(productIdx));
                 productItemList.Add(tItem);
             }
             productItemList[i].gameObject.SetActive(true);

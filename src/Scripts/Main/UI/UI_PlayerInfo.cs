@@ -56,6 +56,11 @@ public class UI_PlayerInfo : MonoBehaviour {
         lootHintTimer = lootHintTime;
     }
 
+    public void OnBTNCallback_ShowPlayerDetail() {
+        SoundCue.PlayPrefabAndDestroy("SFX/SFX_UI_General_Click");
+        UIManager.instance.combatfieldPanel.playerDetailPanel.UpdatePlayerDetail(ownerPlayer);
+    }
+
     public void Dispose() {
         ownerPlayer = null;
     }

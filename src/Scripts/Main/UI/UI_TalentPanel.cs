@@ -40,6 +40,8 @@ public class UI_TalentPanel : MonoBehaviour {
             icon.transform.localScale = Vector3.one;
             icon.rectTransform.anchoredPosition = new Vector2(mapList[i].mapPos.x, mapList[i].mapPos.y) * mapGridSize;
             icon.sprite = UIUtils.GetTalentIconSprite(StaticDataManager.talentLib.GetTalentById(mapList[i].talentId).talentIcon);
+            int talentMapId = mapList[i].talentMapId;
+            icon.GetComponent<Button>().onClick.AddListener(() => OnBTNCallback_SelectTalent(talentMapId));
             talentIconList.Add(icon);
 
             Text levelText = Instantiate(talentLevelPrefab);
