@@ -53,8 +53,11 @@ public static class StartScene
 		Engine.BuildSceneObject<MultiPlay_Logic>("MultiPlay_Logic");
 		Engine.BuildSceneObject<BGMManager>("BGMManager");
 		Engine.BuildSceneObject<ADInit>("ADInit");
-		Engine.BuildSceneObject<VungleInit>("VungleInit");
-		UIUtils uiUtils = Engine.BuildSceneObject<UIUtils>("UIUtils");
+		// the project's PlayFab title and Vungle app: settings, as the project settings and the scene hold them.
+		PlayFab.PlayFabSettings.TitleId = System.Environment.GetEnvironmentVariable("PLAYFAB_TITLE_ID") ?? "LOCAL";
+		Engine.BuildSceneObject<VungleInit>("VungleInit").appId = System.Environment.GetEnvironmentVariable("VUNGLE_APP_ID") ?? "LOCAL";
+		// the skill icons, named as the skill table's icons (blank: the art is not part of this project).
+		UIUtils uiUtils = Engine.BuildSceneObject<UIUtils>("UIUtils", u => u.skillIconList = new[] { Resources.Load<Sprite>("UI/SkillIcon/skill_slash"), Resources.Load<Sprite>("UI/SkillIcon/skill_arrow") });
 		uiUtils.lootBGIconList = new Sprite[5];
 		for (int i = 0; i < uiUtils.lootBGIconList.Length; i++)
 		{

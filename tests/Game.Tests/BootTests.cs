@@ -127,14 +127,14 @@ public class BootTests : GameTest
 	public void FailedLoginIsShownAndTriedAgainUntilTheUpdateStarts()
 	{
 		BuildStartScene();
+		string titleId = PlayFabSettings.TitleId;
 		PlayFabSettings.TitleId = null;
 		UIManager.instance.ShowUI_Login();
 		Engine.Step(2);
 		Assert.Equal(StaticDataManager.languageLib.GetLanaguage("uiText_Login_Failed"), UIManager.instance.loginPanel.infoText.text);
 
-		PlayFabSettings.TitleId = "BOOT";
+		PlayFabSettings.TitleId = titleId;
 		string checking = StaticDataManager.languageLib.GetLanaguage("uiText_Hotupdate_loadingVerUrl");
 		Assert.True(Engine.StepUntil(() => HotUpdate.instance.logLabel.text == checking, 200), "the login was not tried again");
-		PlayFabSettings.TitleId = null;
 	}
 }

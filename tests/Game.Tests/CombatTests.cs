@@ -43,6 +43,7 @@ public class CombatTests : GameTest
 			&& role.roleStateMachine.GetActionStateByName(action).IsConditionOk(), 100), "the role is busy");
 		role.roleMovement.UpdateFacing(face, false);
 		role.OnGetActionOrder(action);
+		role.roleStateMachine.ExecuteActionState(action, false); // a tap: one swing
 		Assert.IsType<State_Action>(role.roleStateMachine.CurrentState);
 	}
 
@@ -63,6 +64,7 @@ public class CombatTests : GameTest
 
 		int damage = Mathf.FloorToInt(player.atk); // the skeleton has 40 HP and no defence
 		Hud.inputPanel.BTNCallback_OnKeyDown("ACTION_ATTACK");
+		Hud.inputPanel.BTNCallback_OnKeyUp("ACTION_ATTACK");
 		Assert.Equal(40 - damage, skeleton.roleAttr.curHP);
 		Assert.Contains("" + damage, Texts());
 		UI_FloatingHPBar bar = Hud.floatingHPList.Single();

@@ -76,11 +76,31 @@ public class ControllerTests : GameTest
 	}
 
 	[Fact]
+	public void AHeldAttackKeyPlaysTheCombosSecondSwingAndATapOnlyTheFirst()
+	{
+		StartRun();
+		PointerEventData touch = Touch(300, 300);
+		string Anim() => player.modelManager.aniController.state.GetCurrent(0).Animation.Name;
+		Controls.mainBTNKey.OnPointerDown(touch);
+		Assert.Equal("Attack_01", Anim());
+		Assert.True(Engine.StepUntil(() => Anim() == "Attack_02", 100), "the combo stopped");
+		Controls.mainBTNKey.OnPointerUp(touch);
+		Assert.True(Engine.StepUntil(() => player.roleStateMachine.IsInState(player.roleStateMachine.idleState), 100));
+
+		Engine.Step(60); // the cooldown
+		Controls.mainBTNKey.OnPointerDown(touch);
+		Controls.mainBTNKey.OnPointerUp(touch);
+		bool second = false;
+		Assert.True(Engine.StepUntil(() => (second |= Anim() == "Attack_02") || player.roleStateMachine.IsInState(player.roleStateMachine.idleState), 100));
+		Assert.False(second);
+	}
+
+	[Fact]
 	public void ActionKeysFollowTheWeaponsSkillsAndFillAsTheirCooldownRuns()
 	{
 		StartRun();
 		UI_Controller_Input_Key attack = Controls.mainBTNKey, skill = Controls.action2BTNKey;
-		Assert.Same(UIUtils.GetSkillIconSprite("skill_slash"), attack.cooldownImage.sprite); // the sword's
+		Assert.Equal("skill_slash", attack.cooldownImage.sprite.name); // the sword's
 		Assert.NotSame(UIUtils.GetSkillIconSprite("skill_arrow"), skill.cooldownImage.sprite);
 		Engine.Step();
 		Assert.Equal(1f, attack.cooldownImage.fillAmount);

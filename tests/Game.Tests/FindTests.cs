@@ -133,6 +133,22 @@ public class FindTests : GameTest
 	}
 
 	[Fact]
+	public void AdChestOpensWhenAReadyAdIsWatched()
+	{
+		StartLevel(z => ZoneBuilder.AddActiveObject(z, "AcitveObject/ActiveObject_Chest_01", new Vector2(10, 5)));
+		ActiveObject_Chest chest = Find<ActiveObject_Chest>();
+		chest.isAdChest = true;
+		Vungle.SetAdAvailableForTest(true);
+		Pick(chest);
+		UI_AdActiveObject_Confirm panel = UIManager.instance.adConfirmPanel;
+		Assert.True(panel.adEnableGO.activeSelf);
+		panel.ONBTNCallback_WatchAD();
+		Assert.True(Engine.StepUntil(() => !chest.isActive, 20), "the watched ad did not open the chest");
+		Assert.True(UIManager.instance.combatfieldPanel.gameObject.activeSelf);
+		Assert.Equal(0, player.soul);
+	}
+
+	[Fact]
 	public void AdChestStaysShutWithTooLittleSoulOrAnAdThatNeverStarts()
 	{
 		StartLevel(z => ZoneBuilder.AddActiveObject(z, "AcitveObject/ActiveObject_Chest_01", new Vector2(10, 5)));
@@ -190,13 +206,29 @@ public class FindTests : GameTest
 	}
 
 	[Fact]
+	public void ALevelWithAChestAndTwoWeaponStandsLoadsWithTwoDifferentWeapons()
+	{
+		StartLevel(z =>
+		{
+			ZoneBuilder.AddActiveObject(z, "AcitveObject/ActiveObject_Chest_01", new Vector2(5, 5));
+			AddShop(z, new Vector2(10, 5)).randomItemStr = "[E_EquipWPN:10]";
+			AddShop(z, new Vector2(20, 5)).randomItemStr = "[E_EquipWPN:10]";
+		});
+		Assert.True(CombatFieldInfo.instance.isActive);
+		Assert.Single(zone.activeObjectList.OfType<ActiveObject_Chest>());
+		ActiveObject_SingleItem first = Find<ActiveObject_SingleItem>(), second = Find<ActiveObject_SingleItem>(1);
+		Assert.Equal(ENUM_ItemType.E_EquipWPN, first.itemData.itemType);
+		Assert.NotEqual(first.itemData.itemId, second.itemData.itemId);
+	}
+
+	[Fact]
 	public void SingleItemsSellForGoldOrSoulAtThePlayersDiscount()
 	{
 		StartLevel(z =>
 		{
 			AddShop(z, new Vector2(10, 5)).randomItemStr = "[E_EquipWPN:10]";
 			SceneEdit_StartManager soulShop = AddShop(z, new Vector2(20, 5));
-			soulShop.randomItemStr = "[E_EquipArmor:10]"; // two of one type: the second finds none left and InitObject fails
+			soulShop.randomItemStr = "[E_EquipArmor:10]";
 			soulShop.isGoldPrice = false;
 			CombatFieldInfo.instance.mainPlayer.shopDiscount = 50;
 		});

@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable
 		PlayerInput.EnableInput();
 		Store.AppStore.SetPaidForTest(false);
 		UnityEngine.Advertisements.Advertisement.SetReadyForTest(false);
+		Vungle.SetAdAvailableForTest(false);
 		string root = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		persistentPath = Path.Combine(root, "persistent");
 		serverPath = Path.Combine(root, "server");

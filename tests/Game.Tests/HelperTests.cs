@@ -48,6 +48,7 @@ public class HelperTests : GameTest
 		player.transform.position = new Vector3(2, 5, 5);
 		player.roleAttr.crit.current = 0; // a plain hit
 		Hud.inputPanel.BTNCallback_OnKeyDown("ACTION_ATTACK");
+		Hud.inputPanel.BTNCallback_OnKeyUp("ACTION_ATTACK");
 		UI_DamageTxt txt = Hud.dmgTxtRoot.GetComponentsInChildren<UI_DamageTxt>().Single();
 		Assert.Equal("" + Mathf.FloorToInt(player.atk), txt.dmgStr.text);
 		// over the skeleton, as the combat camera sees it

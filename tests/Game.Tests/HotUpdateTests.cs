@@ -68,7 +68,6 @@ public class HotUpdateTests : GameTest, IDisposable
 	public void PlayFabContentDownloadsNewerDataThenShowsTheTitle()
 	{
 		Start("E_ZHCN", false);
-		PlayFabSettings.TitleId = "FLOW";
 		PlayFabSettings.ContentUrl = server;
 		UIManager.instance.ShowUI_Login();
 		Assert.True(Title(), "the title screen did not show");
@@ -147,7 +146,6 @@ public class HotUpdateTests : GameTest, IDisposable
 	public void EmptyPlayFabContentAddressFailsAndIsTriedAgain()
 	{
 		Start("E_EN", false);
-		PlayFabSettings.TitleId = "FLOW";
 		PlayFabSettings.ContentUrl = "";
 		UIManager.instance.ShowUI_Login();
 		Assert.False(Title(20));

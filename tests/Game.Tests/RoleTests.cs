@@ -69,6 +69,7 @@ public class RoleTests : GameTest
 		CombatRole monster = Skeleton();
 		float damage = Mathf.FloorToInt(player.atk);
 		UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyDown("ACTION_ATTACK");
+		UIManager.instance.combatfieldPanel.inputPanel.BTNCallback_OnKeyUp("ACTION_ATTACK");
 		Assert.IsType<State_Action>(player.roleStateMachine.CurrentState);
 		float lost = monster.roleAttr.curMaxHP - monster.roleAttr.curHP;
 		Assert.True(lost == damage || lost == Mathf.FloorToInt(damage * player.roleAttr.critBonus.current), "lost " + lost);

@@ -47,7 +47,7 @@ public class State_Action : BaseState
 		roleOwner.roleAttr.SetCurRage(roleOwner.roleAttr.curRage - needRage);
 		roleOwner.roleStatus.canBreak.curStatus = false;
 		roleOwner.aiManager.OnActionActived(actionName);
-		isBTNDown = roleOwner.aiManager.isAIWorking;
+		isBTNDown = true;
 		isComboQueued = false;
 		animIdx = 0;
 		PlayCurAnim();
