@@ -71,7 +71,7 @@ public class CombatRole_Player : CombatRole
             UI_Controller_Input_Key key = GetInputKey(action.actionName);
             if (key != null)
             {
-                float cooldown = action.cooldown * (100f + roleAttr.cooldown.current) / 100f;
+                float cooldown = action.CurCooldown();
                 key.OnUpdateCooldown(cooldown > 0 ? Mathf.Clamp01((Time.time - action.lastSkillTime) / cooldown) : 1f);
             }
         }

@@ -33,10 +33,15 @@ public class State_Action : BaseState
 	}
 
 	//cooldown is stretched by the role's cooldown percent.
+	public float CurCooldown()
+	{
+		return cooldown * (100f + roleOwner.roleAttr.cooldown.current) / 100f;
+	}
+
 	public bool IsConditionOk()
 	{
 		return roleOwner.roleStatus.canAttack.curStatus
-			&& Time.time >= lastSkillTime + cooldown * (100f + roleOwner.roleAttr.cooldown.current) / 100f
+			&& Time.time >= lastSkillTime + CurCooldown()
 			&& roleOwner.roleAttr.curMP >= needMP && roleOwner.roleAttr.curRage >= needRage;
 	}
 
