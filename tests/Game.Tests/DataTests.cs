@@ -34,6 +34,10 @@ public class DataTests : GameTest
 		{
 			Assert.NotNull(StaticDataManager.lootItemLib.GetLootItemById((int)item.x));
 		}
+		// a row without a random table has nothing to spend its value on
+		List<Vector2> none = null;
+		Assert.True(System.Threading.Tasks.Task.Run(() => none = StaticDataManager.lootItemLib.GetRandomItems("", "", value, 0)).Wait(5000), "the random loot never ended");
+		Assert.Empty(none);
 
 		List<int> levels = new List<int>();
 		List<int> treasures = new List<int>();
@@ -47,6 +51,33 @@ public class DataTests : GameTest
 		Config.USERLANGUAGE = ENUM_Lanaguage.E_EN;
 		Assert.Equal("Checking version...", StaticDataManager.languageLib.GetLanaguage("uiText_Hotupdate_loadingVerContent"));
 		Assert.Equal("no_such_key", StaticDataManager.languageLib.GetLanaguage("no_such_key"));
+
+		// a passive level's description with three values
+		StaticData_RolePassiveItem passive = StaticDataManager.passiveLib.GetPassiveById(3020001);
+		passive._passiveDesParamList = new[] { "[2][3][4]" };
+		Assert.Equal("Attack +2 per stack.", passive.passiveDes);
+	}
+
+	[Fact]
+	public void TablesEndingWithANewlineLoadTheSameRows()
+	{
+		CopyDataTables();
+		foreach (string file in Directory.GetFiles(Path.Combine(persistentPath, "StaticDataTXT")))
+		{
+			if (!File.ReadAllText(file).EndsWith("\n")) File.AppendAllText(file, "\n");
+		}
+		File.AppendAllText(Path.Combine(persistentPath, "StaticDataTXT", "Language.txt"), "key_only\n");
+		StaticDataManager.InitLanguage();
+		StaticDataManager.InitStaticData();
+		foreach (GameData data in StaticDataManager.gameDataList)
+		{
+			data.InitGameData();
+		}
+
+		Assert.Equal(5, StaticDataManager.lootWeightLib.lootWeightList.Length);
+		Assert.NotNull(StaticDataManager.sceneLib.GetSceneDataById(101));
+		Assert.Equal("Checking version...", StaticDataManager.languageLib.GetLanaguage("uiText_Hotupdate_loadingVerContent"));
+		Assert.Equal(8, ObjectPool.instance.staticRemainDic["UI/ItemIcon"]);
 	}
 
 	[Fact]

@@ -132,11 +132,15 @@ public class HotUpdateTests : GameTest, IDisposable
 		{
 			zip.PutNextEntry(new ZipEntry("LevelData/Level_101.txt"));
 			zip.Write(new byte[] { 49 }, 0, 1);
+			// an entry naming a place outside the persistent folder is not written
+			zip.PutNextEntry(new ZipEntry("../Level_101.txt"));
+			zip.Write(new byte[] { 50 }, 0, 1);
 		}
 		Assert.True(Title(), "the title screen did not show");
 
 		Assert.Equal("00_000_00002", File.ReadAllText(Path.Combine(persistentPath, "levelDataVER.txt")));
 		Assert.Equal("1", File.ReadAllText(Path.Combine(persistentPath, "LevelData", "Level_101.txt")));
+		Assert.False(File.Exists(Path.Combine(persistentPath, "..", "Level_101.txt")));
 		Assert.Contains(Lang("uiText_Hotupdate_LoadLevel"), shown);
 		Assert.DoesNotContain(Lang("uiText_Hotupdate_LoadExcel"), shown);
 		Assert.EndsWith(" / 00_000_00002", UIManager.instance.hotUpdatePanel.versionText.text);

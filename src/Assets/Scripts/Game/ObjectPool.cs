@@ -32,6 +32,7 @@ public class ObjectPool : MonoBehaviour {
         string[] lines = settingContent.Split('\n');
         for(int i=0;i<lines.Length;i++){
             string[] items = lines[i].Split('\t');
+            if(items.Length < 2) continue;
             staticRemainDic.Add(items[0],Fun.GetInt(items[1]));
         }
     }

@@ -100,12 +100,12 @@ public class HotUpdate : MonoBehaviour {
 			Debug.Log ("Level ver : " + levelLocalVerStr + " :: " + levelServerVerStr);
 
 			isLoadExcelData = false;
-			if (serverVer1 > localVer1 || serverVer2 > localVer2 || serverVer3 > localVer3) {
+			if (serverVer1 > localVer1 || (serverVer1 == localVer1 && (serverVer2 > localVer2 || (serverVer2 == localVer2 && serverVer3 > localVer3)))) {
 				isLoadExcelData = true;
 			}
 
 			isLoadLevelData = false;
-			if (levelserverVer1 > levellocalVer1 || levelserverVer2 > levellocalVer2 || levelserverVer3 > levellocalVer3) {
+			if (levelserverVer1 > levellocalVer1 || (levelserverVer1 == levellocalVer1 && (levelserverVer2 > levellocalVer2 || (levelserverVer2 == levellocalVer2 && levelserverVer3 > levellocalVer3)))) {
 				isLoadLevelData = true;
 			}
 			basePrefix = string.Format ("{0:D2}", serverVer1) + "_" + string.Format ("{0:D3}", serverVer2);
@@ -310,6 +310,9 @@ public class HotUpdate : MonoBehaviour {
 
 			//replace window slash to net slash.
 			destFile = destFile.Replace ("\\", "/");
+			if (!Path.GetFullPath (destFile).StartsWith (Path.GetFullPath (dirPath + "/"))) {
+				return;
+			}
 
 			if (IsDirectory (destFile)) {
 				if (!Directory.Exists (destFile)) {

@@ -13,7 +13,7 @@ public class HotUpdate_AliYun : MonoBehaviour
 	public bool isLoadLevelData = false;
 	public string excelServerVerStr = string.Empty;
 	public string levelServerVerStr = string.Empty;
-	public string addressPrefix = "http://storage.example/";
+	public string addressPrefix = "https://storage.example/";
 	public string verPath;
 
 	public string localExcelVer;
@@ -66,7 +66,7 @@ public class HotUpdate_AliYun : MonoBehaviour
 			int serverVer3 = Fun.GetInt (verStr [2]);
 
 			isLoadExcelData = false;
-			if (serverVer1 > localVer1 || serverVer2 > localVer2 || serverVer3 > localVer3) {
+			if (serverVer1 > localVer1 || (serverVer1 == localVer1 && (serverVer2 > localVer2 || (serverVer2 == localVer2 && serverVer3 > localVer3)))) {
 				isLoadExcelData = true;
 			}
 			Debug.Log ("APK ver : " + localAPKVersion + " :: " + serverVer [0]);
@@ -117,12 +117,12 @@ public class HotUpdate_AliYun : MonoBehaviour
 				Debug.Log ("Level ver : " + levelLocalVerStr + " :: " + levelServerVerStr);
 
 				isLoadExcelData = false;
-				if (serverVer1_excel > localVer1_excel || serverVer2_excel > localVer2_excel || serverVer3_excel > localVer3_excel) {
+				if (serverVer1_excel > localVer1_excel || (serverVer1_excel == localVer1_excel && (serverVer2_excel > localVer2_excel || (serverVer2_excel == localVer2_excel && serverVer3_excel > localVer3_excel)))) {
 					isLoadExcelData = true;
 				}
 
 				isLoadLevelData = false;
-				if (serverVer1_level > localVer1_level || serverVer2_level > localVer2_level || serverVer3_level > localVer3_level) {
+				if (serverVer1_level > localVer1_level || (serverVer1_level == localVer1_level && (serverVer2_level > localVer2_level || (serverVer2_level == localVer2_level && serverVer3_level > localVer3_level)))) {
 					isLoadLevelData = true;
 				}
 
@@ -267,6 +267,9 @@ public class HotUpdate_AliYun : MonoBehaviour
 
 			//replace window slash to net slash.
 			destFile = destFile.Replace ("\\", "/");
+			if (!Path.GetFullPath (destFile).StartsWith (Path.GetFullPath (dirPath + "/"))) {
+				return;
+			}
 
 			if (IsDirectory (destFile)) {
 				if (!Directory.Exists (destFile)) {

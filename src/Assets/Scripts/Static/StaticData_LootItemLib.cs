@@ -51,6 +51,7 @@ public class StaticData_LootItemLib : GameData{
 		string txtContent	= File.ReadAllText(Config.PersistentPath + "/StaticDataTXT/LootItemLib.txt");
 		string[] rowStr	= txtContent.Split('\n');
 		for(int i=2;i<rowStr.Length;i++){
+			if(string.IsNullOrEmpty(rowStr[i].Trim())) continue;
 			string[]	colStr 				= rowStr[i].Split('\t');
 			StaticData_LootItem item		= new StaticData_LootItem();
 			item.itemId						= Fun.GetInt(colStr[0]);
@@ -210,7 +211,7 @@ public class StaticData_LootItemLib : GameData{
 				else{
 					retDic.Add(item.itemId,1);
 				}
-				remainValue -= item.goldPrice;
+				remainValue -= Mathf.Max(item.goldPrice, 1);
 				RuntimeDataManager.combatFieldData.curAttrPassiveCount--;
 				if(RuntimeDataManager.combatFieldData.curAttrPassiveCount <= 0){
 					StaticData_LootItem extraAttrPassive = GetRandomItem(EnumDefine.ENUM_ItemType.E_AttrPassive,adjustLevel);
@@ -224,6 +225,9 @@ public class StaticData_LootItemLib : GameData{
 					}
 					RuntimeDataManager.combatFieldData.ResetRuntimeAttrPassiveCount();
 				}
+			}
+			else{
+				break;
 			}
 		}
 

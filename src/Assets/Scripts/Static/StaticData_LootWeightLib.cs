@@ -21,6 +21,7 @@ public class StaticData_LootWeightLib: GameData{
 		string txtContent	= File.ReadAllText(Config.PersistentPath + "/StaticDataTXT/LootWeightLib.txt");
 		string[] rowStr	= txtContent.Split('\n');
 		for(int i=2;i<rowStr.Length;i++){
+			if(string.IsNullOrEmpty(rowStr[i].Trim())) continue;
 			string[]	colStr 				= rowStr[i].Split('\t');
 			StaticData_LootWeightItem item	= new StaticData_LootWeightItem();
 			item.weightId					= Fun.GetInt(colStr[0]);

@@ -21,6 +21,7 @@ public class StaticData_ProjectileLib: GameData{
 		string txtContent	= File.ReadAllText(Config.PersistentPath + "/StaticDataTXT/ProjectileLib.txt");
 		string[] rowStr	= txtContent.Split('\n');
 		for(int i=2;i<rowStr.Length;i++){
+			if(string.IsNullOrEmpty(rowStr[i].Trim())) continue;
 			string[]	colStr 				= rowStr[i].Split('\t');
 			StaticData_ProjectileItem item	= new StaticData_ProjectileItem();
 			item.projectileId				= Fun.GetInt(colStr[0]);

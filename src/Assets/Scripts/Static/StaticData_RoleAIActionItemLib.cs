@@ -21,6 +21,7 @@ public class StaticData_RoleAIActionItemLib: GameData{
 		string txtContent	= File.ReadAllText(Config.PersistentPath + "/StaticDataTXT/RoleAIActionItemLib.txt");
 		string[] rowStr	= txtContent.Split('\n');
 		for(int i=2;i<rowStr.Length;i++){
+			if(string.IsNullOrEmpty(rowStr[i].Trim())) continue;
 			string[]	colStr 					= rowStr[i].Split('\t');
 			StaticData_RoleAIActionItem item		= new StaticData_RoleAIActionItem();
 			item.actionId						= Fun.GetInt(colStr[0]);

@@ -21,6 +21,7 @@ public class StaticData_RoleAILib: GameData{
 		string txtContent	= File.ReadAllText(Config.PersistentPath + "/StaticDataTXT/RoleAILib.txt");
 		string[] rowStr	= txtContent.Split('\n');
 		for(int i=2;i<rowStr.Length;i++){
+			if(string.IsNullOrEmpty(rowStr[i].Trim())) continue;
 			string[]	colStr 					= rowStr[i].Split('\t');
 			StaticData_RoleAIItem item				= new StaticData_RoleAIItem();
 			item.aiId							= Fun.GetInt(colStr[0]);

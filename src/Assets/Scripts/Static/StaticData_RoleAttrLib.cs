@@ -21,6 +21,7 @@ public class StaticData_RoleAttrLib: GameData{
 		string txtContent	= File.ReadAllText(Config.PersistentPath + "/StaticDataTXT/RoleAttrLib.txt");
 		string[] rowStr	= txtContent.Split('\n');
 		for(int i=2;i<rowStr.Length;i++){
+			if(string.IsNullOrEmpty(rowStr[i].Trim())) continue;
 			string[]	colStr 					= rowStr[i].Split('\t');
 			StaticData_RoleAttrItem item			= new StaticData_RoleAttrItem();
 			item.attrId							= Fun.GetInt(colStr[0]);

@@ -20,6 +20,7 @@ public class StaticData_RoleLib : GameData
         string[] contentSpl = content.Split('\n');
         for (int i = 2; i < contentSpl.Length; i++)
         {
+            if (string.IsNullOrEmpty(contentSpl[i].Trim())) continue;
             string[] lineSpl = contentSpl[i].Split('\t');
             StaticData_RoleItem item = new StaticData_RoleItem();
             item.roleId = Fun.GetInt(lineSpl[0]);

@@ -21,6 +21,7 @@ public class StaticData_RolePassiveLib : GameData
         string[] contentSpl = content.Split('\n');
         for (int i = 2; i < contentSpl.Length; i++)
         {
+            if (string.IsNullOrEmpty(contentSpl[i].Trim())) continue;
             string[] lineSpl = contentSpl[i].Split('\t');
             StaticData_RolePassiveItem item = new StaticData_RolePassiveItem();
             item.passiveId = Fun.GetInt(lineSpl[0]);
@@ -170,6 +171,10 @@ public class StaticData_RolePassiveItem
             else if (desParamList.Length == 2)
             {
                 return string.Format(StaticDataManager.languageLib.GetLanaguage(_passiveDes), desParamList[0], desParamList[1]);
+            }
+            else if (desParamList.Length == 3)
+            {
+                return string.Format(StaticDataManager.languageLib.GetLanaguage(_passiveDes), desParamList[0], desParamList[1], desParamList[2]);
             }
             else
             {

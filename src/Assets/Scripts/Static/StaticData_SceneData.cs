@@ -22,6 +22,7 @@ public class StaticData_SceneLib : GameData
         string[] contentSpl = content.Split('\n');
         for (int i = 2; i < contentSpl.Length; i++)
         {
+            if (string.IsNullOrEmpty(contentSpl[i].Trim())) continue;
             string[] lineSpl = contentSpl[i].Split('\t');
             StaticData_SceneItem item = new StaticData_SceneItem();
             item.sceneId = Fun.GetInt(lineSpl[0]);

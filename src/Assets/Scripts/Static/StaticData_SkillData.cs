@@ -21,6 +21,7 @@ public class StaticData_SkillLib : GameData
         string[] contentSpl = content.Split('\n');
         for (int i = 2; i < contentSpl.Length; i++)
         {
+            if (string.IsNullOrEmpty(contentSpl[i].Trim())) continue;
             string[] lineSpl = contentSpl[i].Split('\t');
             StaticData_SkillItem item = new StaticData_SkillItem();
             item.skillId = Fun.GetInt(lineSpl[0]);

@@ -20,6 +20,7 @@ public class StaticData_StoreProductLib : GameData
         string[] contentSpl = content.Split('\n');
         for (int i = 2; i < contentSpl.Length; i++)
         {
+            if (string.IsNullOrEmpty(contentSpl[i].Trim())) continue;
             string[] lineSpl = contentSpl[i].Split('\t');
             StaticData_ProductItem item = new StaticData_ProductItem();
             item.productId = Fun.GetInt(lineSpl[0]);

@@ -22,6 +22,7 @@ public class StaticData_WeaponAnimLib : GameData
         string[] contentSpl = content.Split('\n');
         for (int i = 2; i < contentSpl.Length; i++)
         {
+            if (string.IsNullOrEmpty(contentSpl[i].Trim())) continue;
             string[] lineSpl = contentSpl[i].Split('\t');
             StaticData_WeaponAnimItem item = new StaticData_WeaponAnimItem();
             item.weaponType = (ENUM_EquipType)Fun.GetInt(lineSpl[0]);

@@ -24,6 +24,7 @@ public class StaticData_EquipmentEnchantLib : GameData {
 		string[] txtlines = txtContent.Split('\n');	//分行
 		for(int index = 2; index< txtlines.Length; index++)
 		{
+			if(string.IsNullOrEmpty(txtlines[index].Trim())) continue;
 			string[] args = txtlines[index].Split('\t');
 			
 			int enchantWeight = Fun.GetInt(args[2]);

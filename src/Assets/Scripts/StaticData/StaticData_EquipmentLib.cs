@@ -26,6 +26,7 @@ public class StaticData_EquipmentLib : GameData {
 		string[] txtlines = txtContent.Split('\n');	//分行
 		for(int index = 2; index< txtlines.Length; index++)
 		{
+			if(string.IsNullOrEmpty(txtlines[index].Trim())) continue;
 			string[] args = txtlines[index].Split('\t');
 			StaticData_EquipItem se = new StaticData_EquipItem();
 			

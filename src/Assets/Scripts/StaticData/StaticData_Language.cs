@@ -28,6 +28,7 @@ public class StaticData_Language : GameData {
 		for(int index = 2; index< txtlines.Length; index++)
 		{
 			string[] args = txtlines[index].Split('\t');
+			if(args.Length < 3) continue;
 			string keyStr = args[0];
 			string valueStr = args[1];
 			if(args[1].Contains("]["))
