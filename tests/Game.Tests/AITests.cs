@@ -113,6 +113,12 @@ public class AITests : GameTest
 		Assert.True(Engine.StepUntil(() => player.gold > gold, 300), "the pet did not bring the loot back");
 		Assert.Equal(gold + Fun.GetInt(loot.itemData.param1), player.gold);
 		Assert.True(Vector2.Distance(pet.positionV2, player.positionV2) < 0.2f);
+
+		// near its prey the pet holds its place between its moves
+		Spawn(2001, 2000001, new Vector2(pet.x + 3, pet.y), ENUM_TeamType.E_Neutral, false);
+		Vector2 last = Vector2.zero;
+		int still = 0;
+		Assert.True(Engine.StepUntil(() => { still = pet.positionV2 == last && !(pet.roleStateMachine.CurrentState is State_Action) ? still + 1 : 0; last = pet.positionV2; return still == 6; }, 100), "the pet never held its place");
 	}
 
 	void Hit(CombatRole role, DMGResult.Enum_DMG_HitType type, Vector2 dir, float value = -1)

@@ -175,6 +175,11 @@ public class HelperTests : GameTest
 		TimeManager.SetTimeScale(1);
 		Engine.Step(6);
 		Assert.Equal(rest, cam.localPosition);
+		CameraManager.instance.effectControl.StartCameraShake(0.5f, 0.5f, 0.2f);
+		Engine.Step();
+		CameraManager.instance.effectControl.StartCameraShake(0.5f, 0.5f, 0.2f); // again before the first ends
+		Engine.Step(20);
+		Assert.Equal(rest, cam.localPosition);
 
 		Hud.bubbleConversationManager.AddBubbleForRole(player, "Hello", 300, 1f);
 		UI_Conversation_BubbleItem bubble = Hud.bubbleConversationManager.GetComponentsInChildren<UI_Conversation_BubbleItem>().Single(b => b.isActive);

@@ -199,6 +199,13 @@ public class NpcTests : GameTest
 		Assert.Equal(StaticDataManager.roleLib.GetRoleItemById(2001).roleName, skeleton.roleNameText.text);
 		Assert.Equal("1", skeleton.bekilledCountText.text);
 		Assert.Equal("Lv.2", skeleton.roleLevelText.text); // 5 kills make level 2
+
+		// kills that give no experience leave the level where the experience puts it
+		panel.BTNCallback_Close();
+		RuntimeDataManager.worldData.isFinishNormalLevels = false;
+		RuntimeDataManager.worldData.UpdateKDData(new System.Collections.Generic.List<RuntimeData_WorldData_KDData> { new RuntimeData_WorldData_KDData { roleId = 2001, killCount = 10 } });
+		Activate<ActiveObject_MonsterLib>();
+		Assert.Equal("Lv.2", panel.itemList.Single(i => i.isUsing && i.killCountText.text == "16").roleLevelText.text);
 	}
 
 	[Fact]

@@ -49,6 +49,10 @@ public class WorldTests : GameTest
 		CombatFieldInfo.instance.AddLoot(1012001, 1, player.positionV2);
 		LootItem loot = zone.activeObjectList.OfType<LootItem>().Single();
 		Assert.Equal(1012001, loot.itemData.itemId);
+		float height = 0;
+		Assert.True(Engine.StepUntil(() => { height = Mathf.Max(height, loot.modelManager.transform.localPosition.y); return loot.isActive; }, 100), "the gold did not land");
+		Assert.True(height > 0.1f, "the gold did not fly up");
+		Assert.Equal(0f, loot.modelManager.transform.localPosition.y);
 		Assert.True(Engine.StepUntil(() => player.gold != gold, 100), "the gold was not picked up");
 		Assert.Equal(gold + Fun.GetInt(loot.itemData.param1), player.gold);
 		Engine.Step();

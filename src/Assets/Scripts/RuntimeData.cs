@@ -870,7 +870,7 @@ public class RuntimeData_WorldData
                 this.kdData.Add(curKD);
             }
             StaticData_RoleItem roleItem = StaticDataManager.roleLib.GetRoleItemById(curKD.roleId);
-            int subExp = curKD.killCount;
+            int subExp = curKD.exp;
             int cLevel = roleItem.levelCount.Length - 1;
             for (int j = 0; j < roleItem.levelCount.Length; j++)
             {

@@ -122,7 +122,7 @@ public class ActiveObject_SingleItem : ActiveObject_Base {
 	/// </summary>
 	/// <param name="r">The role.</param>
 	public override void OnRoleActive (CombatRole r) {
-		base.OnRoleActive (role);
+		base.OnRoleActive (r);
 		role = r;
 
         if (!isAdSingleItem) {

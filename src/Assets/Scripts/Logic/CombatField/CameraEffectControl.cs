@@ -11,6 +11,7 @@ public class CameraEffectControl : MonoBehaviour {
     float lastScaletime;
 
     IEnumerator shakeCamera;
+    Vector3 cameraLocalPos;
 
 	// Update is called once per frame
 	void Update () {
@@ -50,6 +51,7 @@ public class CameraEffectControl : MonoBehaviour {
         if (shakeCamera != null)
         {
             StopCoroutine(shakeCamera);
+            CameraManager.instance.combatCamera.transform.localPosition = cameraLocalPos;
         }
         shakeCamera = CameraShakeDelay(x, y, duration);
         StartCoroutine(shakeCamera);
@@ -57,7 +59,7 @@ public class CameraEffectControl : MonoBehaviour {
 
     IEnumerator CameraShakeDelay(float x, float y, float duration)
     {
-        Vector3 cameraLocalPos = CameraManager.instance.combatCamera.transform.localPosition;
+        cameraLocalPos = CameraManager.instance.combatCamera.transform.localPosition;
         while (duration > 0)
         {
             duration -= TimeManager.deltaTime;

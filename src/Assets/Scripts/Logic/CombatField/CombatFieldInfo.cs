@@ -128,7 +128,7 @@ public class CombatFieldInfo : MonoBehaviour {
         for (int i = 0; i < curZone.spawnerList.Count; i++)
         {
             SceneEdit_Spawner spawner = curZone.spawnerList[i];
-            int spawnCount = UnityEngine.Random.Range(spawner.countMin, spawner.countMax);
+            int spawnCount = UnityEngine.Random.Range(spawner.countMin, spawner.countMax + 1);
             for (int j = 0; j < spawnCount; j++)
             {
                 UIManager.instance.loadingPanel.UpdateString("Loading Spawner :  (" + (j + 1) + " / " + spawnCount + ")");

@@ -196,7 +196,7 @@ public class RoleAIManager_FollowPet : RoleAIManager
         Dictionary<ENUM_TeamType, int> group = new Dictionary<ENUM_TeamType, int>();
         group.Add(ENUM_TeamType.E_Neutral, 0);
         CombatRole tagRole = CombatFieldInfo.instance.GetNearestRole(roleOwner.position, 999, group);
-        if (tagRole != null)
+        if (tagRole != null && tagRole != targetRole)
         {
             targetRole = tagRole;
             hadFoundTarget = true;
@@ -228,6 +228,10 @@ public class RoleAIManager_FollowPet : RoleAIManager
                 {
                     targetLoot = null;
                 }
+            }
+            else
+            {
+                targetLoot = null;
             }
         }
     }

@@ -64,6 +64,7 @@ public class LootItem : ActiveObject_Base
         {
             transform.position += moveDir * speed * TimeManager.deltaTime;
             time -= TimeManager.deltaTime;
+            time2 += TimeManager.deltaTime;
             tempPos.y = Mathf.Sin(time2 / Count / 2 ) * yHeight * 1.0f;
             modelManager.transform.localPosition = tempPos;
             modelManager.OnYChanged(transform.position.y);
@@ -72,6 +73,7 @@ public class LootItem : ActiveObject_Base
         transform.position = tPos;
         modelManager.OnYChanged(transform.position.y);
         tempPos.y = 0;
+        modelManager.transform.localPosition = tempPos;
         modelManager.RecalculateBodyBox(true,true);
         OnMoveLootItemFinished();
     }
@@ -85,7 +87,7 @@ public class LootItem : ActiveObject_Base
             isDisappear = true;
         else
             isDisappear = false;
-        disappearLife = itemData.disappearTime + Random.Range(-2f,2f);
+        disappearLife = Mathf.Max(0, itemData.disappearTime + Random.Range(-2f,2f));
     }
 
     void Update()
