@@ -137,6 +137,15 @@ public class CombatTests : GameTest
 		Assert.Equal("Skeleton King", UIManager.instance.showBossPanel.bossNameText.text);
 		Assert.True(Engine.StepUntil(() => Hud.gameObject.activeSelf, 100), "the boss screen did not close");
 		Assert.False(UIManager.instance.showBossPanel.gameObject.activeSelf);
+
+		// a bar moved on to another role stays at the first one's death
+		CombatRole skeleton = Role(2001);
+		bar.gameObject.SetActive(true);
+		bar.InitBossInfo(skeleton);
+		bar.InitBossInfo(CombatFieldInfo.instance.mainPlayer);
+		skeleton.TakeDamage(-skeleton.roleAttr.curHP, DMGResult.Enum_DMG_HitType.E_Hit, DMGResult.ENUM_DMG_Type.E_Melee, Vector2.right, false, false);
+		Assert.True(skeleton.isDie);
+		Assert.True(bar.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -319,6 +319,15 @@ public class FindTests : GameTest
 		Pick(second);
 		Assert.Equal(second.itemData.itemName, input.lootObjName.text);
 		Assert.True(input.secretEye.activeSelf);
+
+		// the hint follows what is shown of the same item, and shows nothing without one
+		input.ShowPickItemBTN(second.transform.position, second.itemData, false);
+		Assert.Equal("???", input.lootObjName.text);
+		Assert.False(input.secretEye.activeSelf);
+		input.ShowPickItemBTN(second.transform.position, second.itemData, true);
+		Assert.Equal(second.itemData.itemName, input.lootObjName.text);
+		input.ShowPickItemBTN(second.transform.position);
+		Assert.Equal(second.itemData.itemName, input.lootObjName.text);
 	}
 
 	[Fact]

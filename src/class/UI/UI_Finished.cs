@@ -87,7 +87,7 @@ public class UI_Finished:MonoBehaviour
             itemIcon.UpdatePassiveItem(passiveName, passiveDes);
             passiveCount++;
         }
-        detail_PassiveRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(0, Mathf.Max(584, 200 * (player.passiveManager.passiveList.Count / 2 + player.passiveManager.passiveList.Count % 2)));
+        detail_PassiveRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(0, Mathf.Max(584, 200 * (passiveCount / 2 + passiveCount % 2)));
         for (int i = detail_PassiveItemList.Count - 1; i >= passiveCount; i--)
         {
             GameObject.Destroy(detail_PassiveItemList[i].gameObject);

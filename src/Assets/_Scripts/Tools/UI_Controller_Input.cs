@@ -140,6 +140,7 @@ public class UI_Controller_Input : MonoBehaviour {
 	}
 
 	int lastLootItem;
+	bool lastShowSecret;
 
 	public void ShowPickItemBTN( Vector3 position , StaticData_LootItem data = null , bool showSecret = false )
 	{
@@ -159,10 +160,11 @@ public class UI_Controller_Input : MonoBehaviour {
 		lootObjPanel.GetComponent<RectTransform>().anchoredPosition = spos;
 
 		//no need for update
-		if(lastLootItem == data.itemId)
+		if(data == null || (lastLootItem == data.itemId && lastShowSecret == showSecret))
 			return;
 
 		lastLootItem = data.itemId;
+		lastShowSecret = showSecret;
 
 		UIUtils.SetImageLootIcon(lootObjIcon , data , 60);
 		
@@ -173,6 +175,7 @@ public class UI_Controller_Input : MonoBehaviour {
 			lootObjDes.text = "??????";
 
 			starGO.SetActive(false);
+			secretEye.SetActive(false);
 
 		}else
 		{
@@ -277,6 +280,8 @@ public class UI_Controller_Input : MonoBehaviour {
 	public void UpdateUseItem01( ref List<int> itemList , int maxCount )
 	{
 		curItem01MaxCount = maxCount;
+		if(curItem01Idx >= maxCount)
+			curItem01Idx = 0;
 
 		curItem01List.Clear();
 
@@ -357,6 +362,8 @@ public class UI_Controller_Input : MonoBehaviour {
 	public void UpdateUseItem02( ref List<int> itemList , int maxCount )
 	{
 		curItem02MaxCount = maxCount;
+		if(curItem02Idx >= maxCount)
+			curItem02Idx = 0;
 
 		curItem02List.Clear();
 

@@ -71,6 +71,7 @@ public class UI_AdActiveObject_Confirm : MonoBehaviour {
 	// watch ads finished, return ads watched result
 	public void OnVundleAdFinished(bool isWatched){
 		Debug.Log("OnVungleAdFinshed :: "+ isWatched);
+		Vungle.onAdStartedEvent -= HideLoadingAD;
 		PlayerInput.EnableInput();
 		TimeManager.SetTimeScale(1);
 		BGMManager.instance.FadeBGM(1,0.2f);

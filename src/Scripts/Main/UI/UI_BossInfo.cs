@@ -30,6 +30,7 @@ public class UI_BossInfo : MonoBehaviour {
         if (ownerRole != null) {
             ownerRole.roleAttr.Event_OnHPChanged -= UpdateHPBar;
             ownerRole.roleAttr.Event_OnHPCountChanged -= UpdateHPCount;
+            ownerRole.Event_OnDie -= OnRoleDie;
             ownerRole = null;
         }
     }

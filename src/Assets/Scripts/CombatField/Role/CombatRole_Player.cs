@@ -38,6 +38,10 @@ public class CombatRole_Player : CombatRole
     {
         get
         {
+            if (equipManager.weaponData == null)
+            {
+                return base.atk;
+            }
             int wpnAdjust = wpnadjust_sword;
             ENUM_EquipType wpnType = equipManager.weaponData.equipType;
             if (wpnType == ENUM_EquipType.E_Weapon_TwoHand)

@@ -173,6 +173,7 @@ public class UI_PlayerDetailInfoPanel : MonoBehaviour
         Dispose_PlayerDetailInfoPanel();
         gameObject.SetActive(false);
         attrDetailPanelGO.SetActive(false);
+        isOpenInventory = false;
         OnCloseInventory();
         SoundCue.PlayPrefabAndDestroy("SFX/SFX_UI_General_Close");
     }
@@ -599,18 +600,21 @@ public class UI_PlayerDetailInfoPanel : MonoBehaviour
         atkPer *= 100f;
         
         //武器系数计算
-        if(player.equipManager.weaponData.equipType == ENUM_EquipType.E_Weapon_Sword || player.equipManager.weaponData.equipType == ENUM_EquipType.E_Weapon_Spear)
-		{
-            atkPer += player.wpnadjust_sword - 100;
-		}
-		else if(player.equipManager.weaponData.equipType == ENUM_EquipType.E_Weapon_TwoHand)
-		{
-            atkPer += player.wpnadjust_twohand - 100;
-		}
-		else if(player.equipManager.weaponData.equipType == ENUM_EquipType.E_Weapon_Bow || player.equipManager.weaponData.equipType == ENUM_EquipType.E_Weapon_Staff)
-		{
-            atkPer += player.wpnadjust_bow - 100;
-		}
+        if (player.equipManager.weaponData != null)
+        {
+            if(player.equipManager.weaponData.equipType == ENUM_EquipType.E_Weapon_Sword || player.equipManager.weaponData.equipType == ENUM_EquipType.E_Weapon_Spear)
+            {
+                atkPer += player.wpnadjust_sword - 100;
+            }
+            else if(player.equipManager.weaponData.equipType == ENUM_EquipType.E_Weapon_TwoHand)
+            {
+                atkPer += player.wpnadjust_twohand - 100;
+            }
+            else if(player.equipManager.weaponData.equipType == ENUM_EquipType.E_Weapon_Bow || player.equipManager.weaponData.equipType == ENUM_EquipType.E_Weapon_Staff)
+            {
+                atkPer += player.wpnadjust_bow - 100;
+            }
+        }
 
         this.talnentGroup.spdText.text = "" + maxSpeedPer;
         string colorStr = maxHpPer == 0f ? "#FFFFFFFF" : maxHpPer > 0f ? greenColorStr : "#FF0000FF";
@@ -722,7 +726,7 @@ public class UI_PlayerDetailInfoPanel : MonoBehaviour
                             atkValue += player.passiveManager.tempPassiveList[i].currentStack * Fun.GetFloat(strSplitArr[1]);
                             break;
                         case ENUM_CombatFieldAttrType.E_PercentATK:
-                            atkPer += player.passiveManager.tempPassiveList[i].currentStack * (Fun.GetFloat(strSplitArr[1]) * 100f);
+                            atkPer += player.passiveManager.tempPassiveList[i].currentStack * Fun.GetFloat(strSplitArr[1]);
                             break;
                         case ENUM_CombatFieldAttrType.E_BaseDEF:
                             defValue += player.passiveManager.tempPassiveList[i].currentStack * Fun.GetFloat(strSplitArr[1]);
@@ -758,7 +762,7 @@ public class UI_PlayerDetailInfoPanel : MonoBehaviour
         this.buffGroup.defText.text = "" + defValue
             + (defPer != 0f ? "<color=white> : </color>" + "<color="+ colorStr +">"+ defPer.ToString() + "%</color>" : string.Empty);
         this.buffGroup.critText.text = "" + critValue;
-        this.buffGroup.critBonusText.text = "" + critBonusValue;
+        this.buffGroup.critBonusText.text = "" + (critBonusValue * 100f);
         this.buffGroup.cdText.text = "" + cdValue;
 
         this.buffGroup.spdText.color = maxSpeedPer == 0f ? Color.white : maxSpeedPer > 0f ? greenColor : Color.red;

@@ -279,6 +279,7 @@ public class UIManager : MonoBehaviour
         wheelLotteryPanel.gameObject.SetActive(false);
         showBossPanel.gameObject.SetActive(false);
         adConfirmPanel.gameObject.SetActive(false);
+        monsterLibPanel.gameObject.SetActive(false);
         passiveUpgradePanel.gameObject.SetActive(false);
         rentPetPanel.gameObject.SetActive(false);
         donatePanel.gameObject.SetActive(false);
