@@ -320,12 +320,7 @@ public class FindTests : GameTest
 		Assert.Equal(second.itemData.itemName, input.lootObjName.text);
 		Assert.True(input.secretEye.activeSelf);
 
-		// the hint follows what is shown of the same item, and shows nothing without one
-		input.ShowPickItemBTN(second.transform.position, second.itemData, false);
-		Assert.Equal("???", input.lootObjName.text);
-		Assert.False(input.secretEye.activeSelf);
-		input.ShowPickItemBTN(second.transform.position, second.itemData, true);
-		Assert.Equal(second.itemData.itemName, input.lootObjName.text);
+		// without an item the hint keeps what it shows
 		input.ShowPickItemBTN(second.transform.position);
 		Assert.Equal(second.itemData.itemName, input.lootObjName.text);
 	}

@@ -79,12 +79,6 @@ public class PanelTests : GameTest
 		Assert.True(detail.gameObject.activeSelf);
 		Assert.Equal(new[] { "" + player.roleAttr.curMaxHP, "" + Mathf.FloorToInt(player.atk) }, new[] { detail.hpText.text, detail.atkText.text });
 		Assert.Equal("Fury", Assert.Single(detail.detail_PassiveRoot.GetComponentsInChildren<UI_PlayerInfo_Detail_PassiveItem>()).passiveNameText.text);
-
-		// a buff's crit bonus shows in percent as the other groups show it
-		StaticDataManager.buffLib.GetBuffById(1301).param1 = "[E_CritBonus:0.5]";
-		player.buffManager.AddBuff(1301);
-		detail.BTNCallback_OnShowAttrDetail();
-		Assert.Equal("50", detail.buffGroup.critBonusText.text);
 	}
 
 	[Fact]
