@@ -27,6 +27,14 @@ public class AITests : GameTest
 		return role;
 	}
 
+	// within 100 frames the role stands on one spot, out of any action, for `frames` frames in a row
+	bool HoldsStill(CombatRole role, int frames)
+	{
+		Vector2 last = Vector2.zero;
+		int still = 0;
+		return Engine.StepUntil(() => { still = role.positionV2 == last && !(role.roleStateMachine.CurrentState is State_Action) ? still + 1 : 0; last = role.positionV2; return still == frames; }, 100);
+	}
+
 	[Fact]
 	public void MonsterSpotsThePlayerInItsAlarmRangeWalksUpAndStrikes()
 	{
@@ -79,9 +87,7 @@ public class AITests : GameTest
 		CombatRole skeleton = Spawn(2001, 2000001, new Vector2(10, 5), ENUM_TeamType.E_Enemy, false);
 		Assert.True(Engine.StepUntil(() => skeleton.roleAttr.curHP < skeleton.roleAttr.curMaxHP, 300), "the follower did not fight");
 		Assert.Equal(skeleton, ai.targetRole);
-		Vector2 last = Vector2.zero;
-		int still = 0;
-		Assert.True(Engine.StepUntil(() => { still = cat.positionV2 == last && !(cat.roleStateMachine.CurrentState is State_Action) ? still + 1 : 0; last = cat.positionV2; return still == 3; }, 100));
+		Assert.True(HoldsStill(cat, 3));
 		skeleton.TakeDamage(-skeleton.roleAttr.curHP, DMGResult.Enum_DMG_HitType.E_Hit, DMGResult.ENUM_DMG_Type.E_Melee, Vector2.right, false, false); // another's blow while the follower waits
 		Assert.True(Engine.StepUntil(() => Vector2.Distance(cat.positionV2, player.positionV2) < 1 && cat.curMoveDir == Vector2.zero, 300), "the follower did not come back");
 
@@ -116,9 +122,7 @@ public class AITests : GameTest
 
 		// near its prey the pet holds its place between its moves
 		Spawn(2001, 2000001, new Vector2(pet.x + 3, pet.y), ENUM_TeamType.E_Neutral, false);
-		Vector2 last = Vector2.zero;
-		int still = 0;
-		Assert.True(Engine.StepUntil(() => { still = pet.positionV2 == last && !(pet.roleStateMachine.CurrentState is State_Action) ? still + 1 : 0; last = pet.positionV2; return still == 6; }, 100), "the pet never held its place");
+		Assert.True(HoldsStill(pet, 6), "the pet never held its place");
 	}
 
 	void Hit(CombatRole role, DMGResult.Enum_DMG_HitType type, Vector2 dir, float value = -1)

@@ -67,12 +67,7 @@ public class DataTests : GameTest
 			if (!File.ReadAllText(file).EndsWith("\n")) File.AppendAllText(file, "\n");
 		}
 		File.AppendAllText(Path.Combine(persistentPath, "StaticDataTXT", "Language.txt"), "key_only\n");
-		StaticDataManager.InitLanguage();
-		StaticDataManager.InitStaticData();
-		foreach (GameData data in StaticDataManager.gameDataList)
-		{
-			data.InitGameData();
-		}
+		InitGameData();
 
 		Assert.Equal(5, StaticDataManager.lootWeightLib.lootWeightList.Length);
 		Assert.NotNull(StaticDataManager.sceneLib.GetSceneDataById(101));

@@ -48,6 +48,12 @@ public abstract class GameTest : IDisposable
 	protected void LoadGameData()
 	{
 		CopyDataTables();
+		InitGameData();
+	}
+
+	// Every table in the persistent folder loaded as GameStarter loads them.
+	protected void InitGameData()
+	{
 		StaticDataManager.InitLanguage();
 		StaticDataManager.InitStaticData();
 		foreach (GameData data in StaticDataManager.gameDataList)
