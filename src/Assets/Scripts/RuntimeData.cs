@@ -273,7 +273,7 @@ public class RuntimeData_Equipments
         {
             int equipId = StaticDataManager.equipmentLib.equipList[i].equipId;
             int equipLevel = 0;
-            bool tunlock = true;
+            bool tLock = true;
             if (rEData != null)
             {
                 for (int j = 0; j < rEData.equipLevelList.Count; j++)
@@ -293,7 +293,7 @@ public class RuntimeData_Equipments
                 {
                     if (equipId == rEData.equipLockList[j].x)
                     {
-                        tunlock = rEData.equipLockList[j].y.Equals(1);
+                        tLock = rEData.equipLockList[j].y.Equals(1);
                         break;
                     }
                 }
@@ -303,13 +303,13 @@ public class RuntimeData_Equipments
             {
                 if (Config.EQUIPMENT_INITUNLOCK[k] == equipId)
                 {
-                    tunlock = false;
+                    tLock = false;
                     break;
                 }
             }
 
             equipLevelDic.Add(equipId, equipLevel);
-            equipLockDic.Add(equipId, tunlock);
+            equipLockDic.Add(equipId, tLock);
         }
     }
 
@@ -422,15 +422,15 @@ public class RuntimeData_Passive : MonoBehaviour
     public Dictionary<int, int> passiveLevelDic = new Dictionary<int, int>();
     public Dictionary<int, bool> passiveLockDic = new Dictionary<int, bool>();
 
-    public void InitRuntimeData_Equipments()
+    public void InitRuntimeData_Passive()
     {
         passiveLevelDic.Clear();
         passiveLockDic.Clear();
-        RuntimeData_Passive_SaveData rEData = null;
+        RuntimeData_Passive_SaveData rPData = null;
         if (System.IO.File.Exists(Config.RuntimeData_PersistentPath + "passiveData.txt"))
         {
             string getJsonString = System.IO.File.ReadAllText(Config.RuntimeData_PersistentPath + "passiveData.txt");
-            rEData = JsonUtility.FromJson(getJsonString, typeof(RuntimeData_Passive_SaveData)) as RuntimeData_Passive_SaveData;
+            rPData = JsonUtility.FromJson(getJsonString, typeof(RuntimeData_Passive_SaveData)) as RuntimeData_Passive_SaveData;
         }
 
         for (int i = 0; i < StaticDataManager.passiveLib.passiveList.Length; i++)
@@ -440,22 +440,22 @@ public class RuntimeData_Passive : MonoBehaviour
             int passiveId = StaticDataManager.passiveLib.passiveList[i].passiveId;
             int passiveLevel = 0;
 
-            bool tunlock = true;
-            if (rEData != null)
+            bool tLock = true;
+            if (rPData != null)
             {
-                for (int j = 0; j < rEData.passiveLevelList.Count; j++)
+                for (int j = 0; j < rPData.passiveLevelList.Count; j++)
                 {
-                    if (passiveId == rEData.passiveLevelList[j].x)
+                    if (passiveId == rPData.passiveLevelList[j].x)
                     {
-                        passiveLevel = rEData.passiveLevelList[j].y;
+                        passiveLevel = rPData.passiveLevelList[j].y;
                         break;
                     }
                 }
-                for (int j = 0; j < rEData.passiveLockList.Count; j++)
+                for (int j = 0; j < rPData.passiveLockList.Count; j++)
                 {
-                    if (passiveId == rEData.passiveLockList[j].x)
+                    if (passiveId == rPData.passiveLockList[j].x)
                     {
-                        tunlock = rEData.passiveLockList[j].y.Equals(1);
+                        tLock = rPData.passiveLockList[j].y.Equals(1);
                         break;
                     }
                 }
@@ -465,13 +465,13 @@ public class RuntimeData_Passive : MonoBehaviour
             {
                 if (Config.PASSIVE_INITUNLOCK[k] == passiveId)
                 {
-                    tunlock = false;
+                    tLock = false;
                     break;
                 }
             }
 
             passiveLevelDic.Add(passiveId, passiveLevel);
-            passiveLockDic.Add(passiveId, tunlock);
+            passiveLockDic.Add(passiveId, tLock);
         }
     }
 
@@ -516,17 +516,17 @@ public class RuntimeData_Passive : MonoBehaviour
 
     public void SaveData()
     {
-        RuntimeData_Passive_SaveData rEData = new RuntimeData_Passive_SaveData();
+        RuntimeData_Passive_SaveData rPData = new RuntimeData_Passive_SaveData();
         foreach (KeyValuePair<int, int> kv in passiveLevelDic)
         {
-            rEData.passiveLevelList.Add(new Vec2(kv.Key, kv.Value));
+            rPData.passiveLevelList.Add(new Vec2(kv.Key, kv.Value));
         }
         foreach (KeyValuePair<int, bool> kv in passiveLockDic)
         {
-            rEData.passiveLockList.Add(new Vec2(kv.Key, kv.Value ? 1 : 0));
+            rPData.passiveLockList.Add(new Vec2(kv.Key, kv.Value ? 1 : 0));
         }
 
-        string saveJsonString = JsonUtility.ToJson(rEData);
+        string saveJsonString = JsonUtility.ToJson(rPData);
         if (!System.IO.Directory.Exists(Config.RuntimeData_PersistentPath))
         {
             System.IO.Directory.CreateDirectory(Config.RuntimeData_PersistentPath);

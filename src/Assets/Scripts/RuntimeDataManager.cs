@@ -20,7 +20,7 @@ public class RuntimeDataManager {
 		equipData.InitRuntimeData_Equipments();
 
 		passiveData = new RuntimeData_Passive();
-		passiveData.InitRuntimeData_Equipments();
+		passiveData.InitRuntimeData_Passive();
 
 		resouceItemData = new RuntimeData_ResourceItem();
 		resouceItemData.InitRuntimeData_ResourceItem();
