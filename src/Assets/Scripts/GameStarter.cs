@@ -206,9 +206,7 @@ public class GameStarter : MonoBehaviour{
         for (int i = 0; i < StaticDataManager.gameDataList.Count; ++i )
         {
             UIManager.instance.loadingPanel.UpdateProcess((i * 1.0f) / StaticDataManager.gameDataList.Count, "Loading data :  (" + (i + 1) + " / " + StaticDataManager.gameDataList.Count + ")", false);
-            float s_Time = Time.realtimeSinceStartup;
             StaticDataManager.gameDataList[i].InitGameData();
-            float e_Time = Time.realtimeSinceStartup;
 
             yield return null;
         }
@@ -222,7 +220,7 @@ public class GameStarter : MonoBehaviour{
         if (CombatFieldInfo.instance == null)
         {
             GameObject playerKitObj = Resources.Load("PlayerKit") as GameObject;
-            playerKitObj = (GameObject)GameObject.Instantiate(playerKitObj);
+            playerKitObj = GameObject.Instantiate(playerKitObj);
             DontDestroyOnLoad(playerKitObj);
             playerKitObj.AddComponent<PlayerInput>();
 

@@ -647,9 +647,6 @@ public class RuntimeData_Talent
             rtEData = JsonUtility.FromJson(getJsonString, typeof(RuntimeData_Talent_SaveData)) as RuntimeData_Talent_SaveData;
         }
 
-        int verFrom1 = rtEData == null ? 0 : Fun.GetInt(rtEData.apkVersion);
-        int verTo1 = Fun.GetInt(Config.curAPKVer);
-
         if(rtEData != null)
         {
             if (Config.Ver1SmallerVer2(rtEData == null ? "0" : rtEData.apkVersion, "0_1_1707220205"))
@@ -772,8 +769,6 @@ public class RuntimeData_WorldData
             // soul
             MemHelper.Add(ref curMainPlayerSoul_bytes, rwData.curSoul, AttributeItem._byteXor);
             isFinishNormalLevels = rwData.isFinishNormalLevels;
-            int verFrom1 = Fun.GetInt(rwData.apkVersion);
-            int verTo1 = Fun.GetInt(Config.curAPKVer);
             kdData.Clear();
 
             for (int i = 0; i < StaticDataManager.roleLib.roleList.Length; i++)
