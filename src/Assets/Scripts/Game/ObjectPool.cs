@@ -132,7 +132,7 @@ public class ObjectPool : MonoBehaviour {
         for (int i = 0; i < nCount; i++) {
             Transform tf = Instantiate(goRes).transform;
 
-            tf.transform.SetParent(transform);
+            tf.SetParent(transform);
             tf.gameObject.SetActive(false);
             lstTF.Add(tf);
         }
@@ -143,17 +143,16 @@ public class ObjectPool : MonoBehaviour {
         List<Transform> lstTF = GetPool(path);
 
         for (int i = lstTF.Count-1; i >= 0 ; i--) {
-            Transform tf1 = lstTF[i];
-            if(tf1 == null){
+            Transform tf = lstTF[i];
+            if(tf == null){
                 lstTF.RemoveAt(i);
                 continue;
             }
 
-            if (tf1 && !tf1.gameObject.activeSelf) {
-                tf1.SetParent(transform);
-                tf1.gameObject.SetActive(true);
+            if (tf && !tf.gameObject.activeSelf) {
+                tf.SetParent(transform);
+                tf.gameObject.SetActive(true);
 
-                Transform tf = tf1.transform;
                 return tf;
             }
         }
@@ -164,9 +163,9 @@ public class ObjectPool : MonoBehaviour {
             return null;
         }
 
-        Transform tf2 = Instantiate(goRes).transform;
-        tf2.SetParent(transform);
-        lstTF.Add(tf2);
+        Transform newTF = Instantiate(goRes).transform;
+        newTF.SetParent(transform);
+        lstTF.Add(newTF);
 
         if(!isRemoveWhenReset){
             if(staticRemainDic.ContainsKey(path)){
@@ -176,7 +175,7 @@ public class ObjectPool : MonoBehaviour {
             }
         }
 
-        return tf2;
+        return newTF;
     }
 
 

@@ -7,7 +7,7 @@ public class TimeScaleUtils  {
 	public const int PAUSE_PIORITY = 999;
 
 	public static float curScale;
-	public static int curScalePiority = 0;
+	public static int curScalePiority = DEFAULT_PIORITY;
 
 	private static float curLife = 0;
 
