@@ -1,7 +1,6 @@
 // Stand-in for namespaces the game imports but uses nothing from (C# needs a type to keep a namespace); written for this project.
 namespace FastBuffer { internal static class UnusedImportMarker { } }
 namespace DEngine { internal static class UnusedImportMarker { } }
-namespace DestMath { internal static class UnusedImportMarker { } }
 namespace Dest.Collision { internal static class UnusedImportMarker { } }
 namespace SimpleJSON { internal static class UnusedImportMarker { } }
 namespace Bmob { internal static class UnusedImportMarker { } }

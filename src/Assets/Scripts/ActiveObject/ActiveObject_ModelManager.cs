@@ -1,7 +1,7 @@
 using UnityEngine;
 using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
 using DEngine;
-using DestMath;
+using Dest.Math;
 
 public class ActiveObject_ModelManager : MonoBehaviour {
 	public ActiveObject_Base objOwner;

@@ -3,7 +3,7 @@ using System;
 using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
 using UnityEngine.Profiling;
 using DEngine;
-using DestMath;
+using Dest.Math;
 using Spine.Unity;
 
 public class ActiveObject_ModelManager_NPC : ActiveObject_ModelManager {
