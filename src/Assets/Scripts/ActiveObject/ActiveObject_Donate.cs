@@ -33,8 +33,7 @@ public class ActiveObject_Donate : ActiveObject_Base {
 		UIManager.instance.ShowUI_CombatField ();
 		if (suc) {
 			UIManager.instance.combatfieldPanel.bubbleConversationManager.AddBubbleForRole (this, StaticDataManager.languageLib.GetLanaguage ("uiText_npc_donate_suc"), 500, 2.0f);
-			string t = StaticDataManager.languageLib.GetLanaguage ("uiText_donate_reward");
-			int reward = Fun.GetInt (t);
+			int reward = Fun.GetInt (StaticDataManager.languageLib.GetLanaguage ("uiText_donate_reward"));
 			int finalSoul = CombatFieldInfo.instance.mainPlayer.soul + reward;
 			CombatFieldInfo.instance.mainPlayer.photonView.photonView.RPC ("AdjustSoulNetwork", PhotonTargets.All, new object[]{ reward });
 			RuntimeDataManager.worldData.SetCurSoul (finalSoul, true);

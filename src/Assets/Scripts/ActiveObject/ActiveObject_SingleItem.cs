@@ -60,13 +60,13 @@ public class ActiveObject_SingleItem : ActiveObject_Base {
 		if (itemModel != null) {
 			itemModel.gameObject.SetActive (false);
 		}
-		modelManager.aniController.state.Complete += ModelManager_aniController_state_End;
+		modelManager.aniController.state.Complete += ModelManager_aniController_state_Complete;
 	}
 
-	void ModelManager_aniController_state_End (Spine.TrackEntry trackEntry)
+	void ModelManager_aniController_state_Complete (Spine.TrackEntry trackEntry)
 	{
 		Debug.Log ("end");
-		modelManager.aniController.state.Complete -= ModelManager_aniController_state_End;
+		modelManager.aniController.state.Complete -= ModelManager_aniController_state_Complete;
 		if (itemModel != null) {
 			itemModel.gameObject.SetActive (true);
 		}

@@ -16,8 +16,8 @@ public class ActiveObject_YeMing : ActiveObject_Base {
 		base.OnRoleActive (role);
 		if (role == CombatFieldInfo.instance.mainPlayer) {
 			if (isSendHeartItem) {
-				string g = "uiText_YeMing_Conversation" + UnityEngine.Random.Range (1, 4);
-				UIManager.instance.combatfieldPanel.bubbleConversationManager.AddBubbleForRole(this, StaticDataManager.languageLib.GetLanaguage(g), 500, 2.0f);
+				string conversationKey = "uiText_YeMing_Conversation" + UnityEngine.Random.Range (1, 4);
+				UIManager.instance.combatfieldPanel.bubbleConversationManager.AddBubbleForRole(this, StaticDataManager.languageLib.GetLanaguage(conversationKey), 500, 2.0f);
 			} else {
 				UIManager.instance.combatfieldPanel.bubbleConversationManager.AddBubbleForRole(this, StaticDataManager.languageLib.GetLanaguage("uiText_YeMing_Conversation0"), 500, 2.0f);
 				StaticData_LootItem lItem = StaticDataManager.lootItemLib.GetLootItemById(1069901);

@@ -19,11 +19,11 @@ public class CameraEffectControl : MonoBehaviour {
             delay -= TimeManager.deltaTime;
         else
         {
-            float cameraDiff = curCamera.orthographicSize;
-            if (cameraDiff < 4.8f)
+            float orthoSize = curCamera.orthographicSize;
+            if (orthoSize < 4.8f)
             {
-                cameraDiff = Mathf.Min(cameraDiff + TimeManager.deltaTime, 4.8f);
-                curCamera.orthographicSize = cameraDiff;
+                orthoSize = Mathf.Min(orthoSize + TimeManager.deltaTime, 4.8f);
+                curCamera.orthographicSize = orthoSize;
             }
         }
     }
@@ -32,9 +32,9 @@ public class CameraEffectControl : MonoBehaviour {
     {
         if (Time.time > lastScaletime + 0.1f)
         {
-            float cameraDiff = curCamera.orthographicSize;
-            cameraDiff = Mathf.Max(cameraDiff - 0.075f,3.8f);
-            curCamera.orthographicSize = cameraDiff;
+            float orthoSize = curCamera.orthographicSize;
+            orthoSize = Mathf.Max(orthoSize - 0.075f,3.8f);
+            curCamera.orthographicSize = orthoSize;
             delay = 2f;
 
             lastScaletime = Time.time;

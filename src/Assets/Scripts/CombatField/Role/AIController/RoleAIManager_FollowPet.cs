@@ -42,8 +42,6 @@ public class RoleAIManager_FollowPet : RoleAIManager
         if (carryItemData != null)
         {
             Vector3 followPos = followOwner.transform.position;
-            Vector3 moveDirPet = followPos - roleOwner.transform.position;
-            moveDirPet.z = 0;
             if (Vector2.Distance(followPos, roleOwner.transform.position) < 0.1f)
             {
                 roleOwner.OnUpdateMoveDir(Vector2.zero);
@@ -65,8 +63,6 @@ public class RoleAIManager_FollowPet : RoleAIManager
         else if (targetLoot != null)
         {
             Vector3 lootPos = targetLoot.transform.position;
-            Vector3 moveDirPet = lootPos - roleOwner.transform.position;
-            moveDirPet.z = 0;
             if (Vector2.Distance(lootPos, roleOwner.transform.position) < 0.1f)
             {
                 roleOwner.OnUpdateMoveDir(Vector2.zero);
@@ -211,15 +207,15 @@ public class RoleAIManager_FollowPet : RoleAIManager
             filterTypeList.Add(ENUM_ItemType.E_Soul, 1);
             filterTypeList.Add(ENUM_ItemType.E_Key, 1);
             LootItem lootTarget = CombatFieldInfo.instance.curZone.GetNearestLoot(roleOwner.position, 99, filterTypeList);
-            float dis = 999;
+            float roleDis = 999;
             if (targetRole != null)
             {
-                dis = Vector2.Distance(roleOwner.positionV2, targetRole.positionV2);
+                roleDis = Vector2.Distance(roleOwner.positionV2, targetRole.positionV2);
             }
             if (lootTarget != null)
             {
-                float dis2 = Vector2.Distance(roleOwner.positionV2, new Vector2(lootTarget.transform.position.x, lootTarget.transform.position.y));
-                if (dis2 < dis)
+                float lootDis = Vector2.Distance(roleOwner.positionV2, new Vector2(lootTarget.transform.position.x, lootTarget.transform.position.y));
+                if (lootDis < roleDis)
                 {
                     targetLoot = lootTarget;
                     targetRole = null;

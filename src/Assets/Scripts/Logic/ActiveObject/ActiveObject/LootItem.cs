@@ -55,8 +55,8 @@ public class LootItem : ActiveObject_Base
         
         Vector3 moveDir = (tPos - sPos).normalized;
         float speed = (tPos - sPos).magnitude / time;
-        float time2 = 0;
-        float Count = time;
+        float passedTime = 0;
+        float totalTime = time;
         float yHeight = Random.Range(1f, 2f);
         Vector3 tempPos = modelManager.transform.localPosition;
         modelManager.aniController.state.SetAnimation(0, "Spawn", true);
@@ -64,8 +64,8 @@ public class LootItem : ActiveObject_Base
         {
             transform.position += moveDir * speed * TimeManager.deltaTime;
             time -= TimeManager.deltaTime;
-            time2 += TimeManager.deltaTime;
-            tempPos.y = Mathf.Sin(time2 / Count / 2 ) * yHeight * 1.0f;
+            passedTime += TimeManager.deltaTime;
+            tempPos.y = Mathf.Sin(passedTime / totalTime / 2 ) * yHeight;
             modelManager.transform.localPosition = tempPos;
             modelManager.OnYChanged(transform.position.y);
             yield return null;
