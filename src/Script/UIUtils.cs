@@ -23,8 +23,7 @@ public class UIUtils : MonoBehaviour {
 	public static UI_LootItemIcon GetLootItem() {
 		Transform objTran = ObjectPool.instance.GetObjectByResPath("UI/ItemIcon", false);
 		if (objTran != null) {
-			UI_LootItemIcon icon = objTran.GetComponent<UI_LootItemIcon>();
-			return icon;
+			return objTran.GetComponent<UI_LootItemIcon>();
 		}
 		return null;
 	}
@@ -36,15 +35,15 @@ public class UIUtils : MonoBehaviour {
 	}
 	                                   
 	public static Vector2 InputPosToScreenPos(Vector2 inputPos){
-		float v = (1080f / Screen.height) * Screen.width;
-		float posX = (inputPos.x - Screen.width/2f) * v / Screen.width;
+		float scaledWidth = (1080f / Screen.height) * Screen.width;
+		float posX = (inputPos.x - Screen.width/2f) * scaledWidth / Screen.width;
 		float posY = (inputPos.y - Screen.height/2f) * 1080f / Screen.height;
 		return new Vector2(posX, posY);
 	}
 
 	public static Vector2 InputPosToScreenPosLeftBottom(Vector2 inputPos){
-		float v = (1080f / Screen.height) * Screen.width;
-		float posX = inputPos.x * v / Screen.width;
+		float scaledWidth = (1080f / Screen.height) * Screen.width;
+		float posX = inputPos.x * scaledWidth / Screen.width;
 		float posY = inputPos.y * 1080f / Screen.height;
 		return new Vector2(posX, posY);
 	}

@@ -20,7 +20,7 @@ public class UI_Conversation_BubbleManager : MonoBehaviour {
 			item = freeList[freeList.Count - 1];
 			freeList.RemoveAt(freeList.Count - 1);
 		}else{
-			item = (UI_Conversation_BubbleItem)Instantiate(bubbleItemPrefab);
+			item = Instantiate(bubbleItemPrefab);
 			item.transform.SetParent(transform);
 			item.transform.localScale = Vector3.one;
 		}

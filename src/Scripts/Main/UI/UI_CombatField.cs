@@ -69,10 +69,10 @@ public class UI_CombatField : MonoBehaviour {
 
     public void ResetUI() {
         Debug.LogError("reset ui");
-        List<int> tmp = new List<int>();
+        List<int> emptyItemList = new List<int>();
 
-        inputPanel.UpdateUseItem01(ref tmp, 4);
-        inputPanel.UpdateUseItem02(ref tmp, 4);
+        inputPanel.UpdateUseItem01(ref emptyItemList, 4);
+        inputPanel.UpdateUseItem02(ref emptyItemList, 4);
 
         for (int i = 0; i < bossInfoList.Count; i++) {
             bossInfoList[i].Dispose();
@@ -166,8 +166,8 @@ public class UI_CombatField : MonoBehaviour {
     public void SpawnResouceGatherAtPos(StaticData_LootItem lootData, Vector3 pos, CombatRole role) {
         Vector3 vec3 = Camera.main.WorldToScreenPoint(pos);
         pos = InputPosToScreenPos(vec3);
-        Transform go = ObjectPool.instance.GetObjectByResPath(resourceGatherPrefabPath, false);
-        UI_ResourceGather resourceGather = go.GetComponent<UI_ResourceGather>();
+        Transform tf = ObjectPool.instance.GetObjectByResPath(resourceGatherPrefabPath, false);
+        UI_ResourceGather resourceGather = tf.GetComponent<UI_ResourceGather>();
         resourceGather.transform.SetParent(transform);
         resourceGather.GetComponent<RectTransform>().anchoredPosition = pos;
         resourceGather.transform.localScale = Vector3.one;
@@ -197,7 +197,7 @@ public class UI_CombatField : MonoBehaviour {
         UI_PlayerInfo playerInfo = null;
 
         if (playerInfo == null) {
-            playerInfo = Instantiate(playerInfoPrefab) as UI_PlayerInfo;
+            playerInfo = Instantiate(playerInfoPrefab);
             playerInfo.transform.SetParent(transform.FindChild("playerGroupRoot"));
             playerInfo.transform.localScale = Vector3.one;
             playerInfoList.Add(playerInfo);

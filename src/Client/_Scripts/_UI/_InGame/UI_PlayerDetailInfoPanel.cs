@@ -126,9 +126,9 @@ public class UI_PlayerDetailInfoPanel : MonoBehaviour
         hpPassiveCountText.text = "" + hpPassiveCount;
         heartPassiveCountText.text = "" + heartPassiveCount;
 
-        Vector2 pos = detail_PassiveRoot.GetComponent<RectTransform>().sizeDelta;
-        pos.y = Mathf.Max(28f * 25, detail_PassiveItemCount * 200);
-        detail_PassiveRoot.GetComponent<RectTransform>().sizeDelta = pos;
+        Vector2 size = detail_PassiveRoot.GetComponent<RectTransform>().sizeDelta;
+        size.y = Mathf.Max(28f * 25, detail_PassiveItemCount * 200);
+        detail_PassiveRoot.GetComponent<RectTransform>().sizeDelta = size;
 
         lootItemList.Clear();
         int count = 0;
@@ -421,7 +421,7 @@ public class UI_PlayerDetailInfoPanel : MonoBehaviour
                 }
                 else
                 {
-                    if ((int)passiveData.passiveType == (int)ENUM_RolePassiveType.E_ExtraAttrImprove)
+                    if (passiveData.passiveType == ENUM_RolePassiveType.E_ExtraAttrImprove)
                     {
                         int passiveLevel = RuntimeDataManager.passiveData.GetPassiveLevel(passiveData.passiveId);
                         string[] attrStrArr = DataUtils.SplitStringToStringList(passiveData.paramList[passiveLevel]);

@@ -18,7 +18,7 @@ public class UI_MonsterLib_Manager : MonoBehaviour {
 		UI_MonsterLib_Item tItem = null;
 		for(int i = 0; i < 20; i++)
 		{
-			tItem = (UI_MonsterLib_Item)GameObject.Instantiate(itemPrefab);
+			tItem = GameObject.Instantiate(itemPrefab);
 			tItem.transform.SetParent(itemRoot);
 			tItem.transform.localScale = Vector3.one;
 			tItem.transform.SetAsLastSibling();
@@ -38,7 +38,7 @@ public class UI_MonsterLib_Manager : MonoBehaviour {
 					tItem.gameObject.SetActive(true);
 				}
 				if(tItem == null){
-					tItem = (UI_MonsterLib_Item)GameObject.Instantiate(itemPrefab);
+					tItem = GameObject.Instantiate(itemPrefab);
 					tItem.transform.SetParent(itemRoot);
 					tItem.transform.localScale = Vector3.one;
 					tItem.transform.SetAsLastSibling();

@@ -168,7 +168,7 @@ public class UI_Pause : MonoBehaviour {
 				return logTextList[i];
 			}
 		}
-		GameObject go = (GameObject)GameObject.Instantiate(logTextPrefab);
+		GameObject go = GameObject.Instantiate(logTextPrefab);
 		go.transform.SetParent(logTextPrefab.transform.parent);
 		go.transform.localScale = Vector3.one;
 		Image image = go.GetComponentInChildren<Image>();

@@ -646,11 +646,11 @@ public class UIManager : MonoBehaviour
             }
         }
 
-        GameObject obj = Instantiate(logTextPrefab) as GameObject;
+        GameObject obj = Instantiate(logTextPrefab);
         obj.transform.SetParent(logTextPrefab.transform.parent);
         obj.transform.localScale = Vector3.one;
-        Image text = obj.GetComponentInChildren<Image>();
-        logTextList.Add(text);
-        return text;
+        Image logText = obj.GetComponentInChildren<Image>();
+        logTextList.Add(logText);
+        return logText;
     }
 }
