@@ -22,7 +22,7 @@ public class UI_Effect_Text_Outline_Shadow : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		Vector2 cur = otLine.effectDistance;
+		Vector2 outlineDistance = otLine.effectDistance;
 		if (life >= 0) {
 			life -= TimeManager.deltaTime;
 			if (life <= 0) {
@@ -30,15 +30,15 @@ public class UI_Effect_Text_Outline_Shadow : MonoBehaviour {
 				targetOutlineColor = new Color(Random.Range(0f,1f),Random.Range(0f,1f),Random.Range(0f,1f));
 				life = Random.Range(5f, 10f);
 				startLife = life;
-				outlineLerpSpeed = (targetOutline-cur)/life;
+				outlineLerpSpeed = (targetOutline-outlineDistance)/life;
 				targetOutlineColorSpeed = new Vector3(targetOutlineColor.r-otLine.effectColor.r,
 				                                      targetOutlineColor.g-otLine.effectColor.g,
 				                                      targetOutlineColor.b-otLine.effectColor.b)/life;
 
 			}
 		}
-		cur += outlineLerpSpeed * TimeManager.deltaTime;
-		otLine.effectDistance = cur;
+		outlineDistance += outlineLerpSpeed * TimeManager.deltaTime;
+		otLine.effectDistance = outlineDistance;
 		otLine.effectColor = new Color(otLine.effectColor.r + targetOutlineColorSpeed.x * TimeManager.deltaTime,
 		                               otLine.effectColor.g + targetOutlineColorSpeed.y * TimeManager.deltaTime,
 		                               otLine.effectColor.b + targetOutlineColorSpeed.z * TimeManager.deltaTime);
@@ -47,7 +47,7 @@ public class UI_Effect_Text_Outline_Shadow : MonoBehaviour {
 		                               otLine.effectColor.b,
 		                               Mathf.Abs(life - startLife/2)/(startLife/2)*0.5f);
 
-		Vector2 cur2 = shadow.effectDistance;
+		Vector2 shadowDistance = shadow.effectDistance;
 		if (shadowlife >= 0) {
 			shadowlife -= TimeManager.deltaTime;
 			if (shadowlife <= 0) {
@@ -55,15 +55,15 @@ public class UI_Effect_Text_Outline_Shadow : MonoBehaviour {
 				targetShadowColor = new Color(Random.Range(0f,1f),Random.Range(0f,1f),Random.Range(0f,1f));
 				shadowlife = Random.Range(5f, 10f);
 				shadowstartLife = shadowlife;
-				shadowLerpSpeed = (targetShadow-cur2)/shadowlife;
+				shadowLerpSpeed = (targetShadow-shadowDistance)/shadowlife;
 				targetShadowColorSpeed = new Vector3(targetShadowColor.r-shadow.effectColor.r,
 				                                     targetShadowColor.g-shadow.effectColor.g,
 				                                     targetShadowColor.b-shadow.effectColor.b)/shadowlife;
 				
 			}
 		}
-		cur2 += shadowLerpSpeed * TimeManager.deltaTime;
-		shadow.effectDistance = cur2;
+		shadowDistance += shadowLerpSpeed * TimeManager.deltaTime;
+		shadow.effectDistance = shadowDistance;
 		shadow.effectColor = new Color(shadow.effectColor.r + targetShadowColorSpeed.x * TimeManager.deltaTime,
 		                               shadow.effectColor.g + targetShadowColorSpeed.y * TimeManager.deltaTime,
 		                               shadow.effectColor.b + targetShadowColorSpeed.z * TimeManager.deltaTime);

@@ -19,7 +19,7 @@ public class SetSkin : MonoBehaviour
 
     private Attachment hairMainAttachment;
     private Attachment hairTopAttachment;
-    private Attachment hairBackAttackment;
+    private Attachment hairBackAttachment;
 
     public bool isShowMouthForHair;
     public bool isShowMouthForArmor;
@@ -149,8 +149,8 @@ public class SetSkin : MonoBehaviour
             {
                 if (slot.data.name == "HAIR_BACK")
                 {
-                    slot.Data.AttachmentName = isShowHairBackForArmor == false ? string.Empty : (hairBackAttackment == null ? string.Empty : hairBackAttackment.Name);
-                    slot.Attachment = isShowHairBackForArmor == false ? null : hairBackAttackment;
+                    slot.Data.AttachmentName = isShowHairBackForArmor == false ? string.Empty : (hairBackAttachment == null ? string.Empty : hairBackAttachment.Name);
+                    slot.Attachment = isShowHairBackForArmor == false ? null : hairBackAttachment;
                 }
                 if (slot.data.name == "HAIR_TOP")
                 {
@@ -218,7 +218,7 @@ public class SetSkin : MonoBehaviour
 
                 if (slots.Items[i].data.name == "HAIR_BACK")
                 {
-                    hairBackAttackment = slots.Items[i].Attachment;
+                    hairBackAttachment = slots.Items[i].Attachment;
                 }
                 else if (slots.Items[i].data.name == "HAIR_TOP")
                 {

@@ -37,9 +37,9 @@ public class UI_Controller_Input_Key : MonoBehaviour, IPointerUpHandler , IPoint
 
 	bool isMPLeak;
 
-	public void UpdateInputKeyForAction(CombatRole role , StaticData_SkillItem skillitem , bool updateIcon = true , bool cc = true)
+	public void UpdateInputKeyForAction(CombatRole role , StaticData_SkillItem skillitem , bool updateIcon = true , bool canControl = true)
 	{
-		canControl = cc;
+		this.canControl = canControl;
 
 		if(role != null )
 		{

@@ -15,7 +15,7 @@ public class UI_Conversation_BubbleItem : MonoBehaviour {
 	public float offsetY;
 
 	int state;//0 preset , 1 disappearing
-	float tempFloat;
+	float timer;
 
 	public void UpdateBubbleConversation( Transform pos , string str , int length , float delay)
 	{
@@ -46,7 +46,7 @@ public class UI_Conversation_BubbleItem : MonoBehaviour {
 		height = contentStr.preferredHeight + 150;
 
 		state = 0;
-		tempFloat = delay;
+		timer = delay;
 	}
 
 	public void Update()
@@ -63,38 +63,38 @@ public class UI_Conversation_BubbleItem : MonoBehaviour {
 
 			if(state == 0)
 			{
-				if(tempFloat >= 0)
+				if(timer >= 0)
 				{
-					tempFloat -= TimeManager.deltaTime;
+					timer -= TimeManager.deltaTime;
 					
-					if(tempFloat <= 0)
+					if(timer <= 0)
 					{
 						state = 1;
-						tempFloat = 1;
+						timer = 1;
 					}
 				}
 
 			}else if(state == 1)
 			{
-				if(tempFloat > 0)
+				if(timer > 0)
 				{
-					tempFloat -= TimeManager.deltaTime;
+					timer -= TimeManager.deltaTime;
 					
-					if(tempFloat < 0)
+					if(timer < 0)
 					{
-					  tempFloat = 0;
+					  timer = 0;
 					}
 					{
 						Color c = contentStr.color;
-						c.a = tempFloat;
+						c.a = timer;
 						contentStr.color = c;
 
 						c = bubbleBG.color;
-						c.a = tempFloat;
+						c.a = timer;
 						bubbleBG.color = c;
 					}
 
-					if(tempFloat <= 0)
+					if(timer <= 0)
 					{
 						Dispose();
 					}
@@ -113,23 +113,23 @@ public class UI_Conversation_BubbleItem : MonoBehaviour {
 	
 	IEnumerator DoDisappear()
 	{
-		float tempC = 1;
+		float alpha = 1;
 
-		while(tempC > 0 )
+		while(alpha > 0 )
 		{
-			tempC -=  TimeManager.deltaTime;
+			alpha -=  TimeManager.deltaTime;
 
-			if(tempC < 0 )
+			if(alpha < 0 )
 			{
-				tempC = 0;
+				alpha = 0;
 			}
 			{
 				Color c = contentStr.color;
-				c.a = tempC;
+				c.a = alpha;
 				contentStr.color = c;
 				
 				c = bubbleBG.color;
-				c.a = tempC;
+				c.a = alpha;
 				bubbleBG.color = c;
 			}
 

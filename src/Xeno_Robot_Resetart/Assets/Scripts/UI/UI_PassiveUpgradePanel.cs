@@ -57,7 +57,7 @@ public class UI_PassiveUpgradePanel : MonoBehaviour {
 					passiveItemList.Add(tItem);
 				}
 				idx ++;
-				tItem.Update_EquipUpgradeItem(StaticDataManager.passiveLib.passiveList[i]);
+				tItem.Update_PassiveUpgradeItem(StaticDataManager.passiveLib.passiveList[i]);
 				tItem.CheckCanUpgrade();
 			}
 		}
@@ -110,16 +110,16 @@ public class UI_PassiveUpgradePanel : MonoBehaviour {
 
 			for(int i = 0 ; i < needMaterials.Length; i ++){
 				string[] needInfo = needMaterials[i].Split(':');
-				int equipId = Fun.GetInt(needInfo[0]);
+				int itemId = Fun.GetInt(needInfo[0]);
 				int needCount = Fun.GetInt(needInfo[1]);
 				UI_LootItemIcon uiIcon = UIUtils.GetLootItem();
-				uiIcon.UpdateLootItem(equipId, true, needCount);
+				uiIcon.UpdateLootItem(itemId, true, needCount);
 				upgradeItems.Add(uiIcon);
 				
 				uiIcon.transform.SetParent(itemIconRoot);
 				uiIcon.transform.localScale = Vector3.one;
 				
-				int curCount = RuntimeDataManager.resouceItemData.GetResourceCount(equipId);
+				int curCount = RuntimeDataManager.resouceItemData.GetResourceCount(itemId);
 				if(curCount < needCount){
 					canUpgrade = false;
 				}
@@ -162,9 +162,9 @@ public class UI_PassiveUpgradePanel : MonoBehaviour {
 
 		for(int i = 0 ; i < needMaterials.Length; i ++){
 			string[] needInfo = needMaterials[i].Split(':');
-			int equipId = Fun.GetInt(needInfo[0]);
+			int itemId = Fun.GetInt(needInfo[0]);
 			int needCount = Fun.GetInt(needInfo[1]);
-			addedMaterialList.Add(new Vec2(equipId, -needCount));
+			addedMaterialList.Add(new Vec2(itemId, -needCount));
 			
 		}
 		RuntimeDataManager.resouceItemData.AddResource(addedMaterialList);
@@ -178,7 +178,7 @@ public class UI_PassiveUpgradePanel : MonoBehaviour {
 				passiveItemList[i].passiveStarList[curLevel].gameObject.SetActive(true);
 				StartCoroutine(Do_PlayStarAnimAtIdx(passiveItemList[i].passiveStarList[curLevel].transform, passiveItemList[i].transform));
 
-				passiveItemList[i].Update_EquipUpgradeItem(curPassiveData);
+				passiveItemList[i].Update_PassiveUpgradeItem(curPassiveData);
 				passiveItemList[i].CheckCanUpgrade();
 			}
 		}

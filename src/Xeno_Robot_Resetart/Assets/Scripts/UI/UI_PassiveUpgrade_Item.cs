@@ -18,7 +18,7 @@ public class UI_PassiveUpgrade_Item : MonoBehaviour {
 
 	public List<Image> passiveStarList = new List<Image>();
 
-	public void Update_EquipUpgradeItem(StaticData_RolePassiveItem passiveData, bool isForceShow = false){
+	public void Update_PassiveUpgradeItem(StaticData_RolePassiveItem passiveData, bool isForceShow = false){
 		curData = passiveData;
 
 		int showLevel = RuntimeDataManager.passiveData.GetPassiveLevel(passiveData.passiveId);
@@ -104,9 +104,9 @@ public class UI_PassiveUpgrade_Item : MonoBehaviour {
 				string[] needMaterials = DataUtils.SplitStringToStringList(curData.upgradeMaterialList[curLevel]);
 				for(int i = 0 ; i < needMaterials.Length; i ++){
 					string[] needInfo = needMaterials[i].Split(':');
-					int equipId = Fun.GetInt(needInfo[0]);
+					int itemId = Fun.GetInt(needInfo[0]);
 					int needCount = Fun.GetInt(needInfo[1]);
-					int curCount = RuntimeDataManager.resouceItemData.GetResourceCount(equipId);
+					int curCount = RuntimeDataManager.resouceItemData.GetResourceCount(itemId);
 					if(curCount < needCount){
 						canUpgrade = false;
 					}
