@@ -2,7 +2,6 @@ using UnityEngine;
 using Spine.Unity;
 using System.Collections.Generic;
 using Spine;
-using Spine.Unity;
 using Spine.Unity.Modules;
 using System;
 using Spine.Unity.Modules.AttachmentTools;

@@ -350,7 +350,7 @@ public class UI_Controller_Input : MonoBehaviour {
 		
 		curItem01Icon.SetNativeSize();
 
-		curItem01SelectedBG.transform.position = item01IconList[curItem01Idx].transform.transform.position;
+		curItem01SelectedBG.transform.position = item01IconList[curItem01Idx].transform.position;
 	}
 
 	public void BTNCallback_OnUseItem01()
@@ -432,7 +432,7 @@ public class UI_Controller_Input : MonoBehaviour {
 		
 		curItem02Icon.SetNativeSize();
 		
-		curItem02SelectedBG.transform.position = item02IconList[curItem02Idx].transform.transform.position;
+		curItem02SelectedBG.transform.position = item02IconList[curItem02Idx].transform.position;
 	}
 	
 	public void BTNCallback_OnUseItem02()
